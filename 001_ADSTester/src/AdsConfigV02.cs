@@ -13,16 +13,12 @@ using System.Windows.Input;
 using Commun;
 using Commun.AppBase;
 using Commun.AppExt;
-using Commun.Bin;
-using Commun.Dlgs;
 using Commun.Global;
 using Commun.Protocols.TextTypeA;
 using Commun.Setup;
 using Microsoft.Win32;
-using EvtaDor.Converters;
 using EvtaDor.Graph.VersionV1;
 using EvtaDor.Others;
-using EvtaDor.Strings;
 using EvtaDor.Xml;
 
 namespace ADSTester

@@ -1,4 +1,3 @@
-using EvtaDor.Strings;
 
 namespace ADSTester
 {

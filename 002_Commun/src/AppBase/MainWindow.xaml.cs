@@ -12,7 +12,6 @@ using Commun.Debug;
 using Commun.Global;
 using Commun.Protocols.Base;
 using Commun.Setup;
-using EvtaDor.DateTimeUtils;
 using EvtaDor.DialogsSimple;
 using EvtaDor.Profile;
 

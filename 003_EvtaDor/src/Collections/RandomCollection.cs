@@ -48,8 +48,8 @@ namespace EvtaDor.Collections
 
             T res = actual[random.Next(actual.Count)];
             // Redraws while the pick equals the previous one, so a new round never starts with the
-            // item that ended the last. Skipped for a single-item source.
-            while (source.Count > 1 && res.Equals(last)) {                     // had there more than one element in source list => then select while no the same as last
+            // item that ended the last. Skipped when only copies of the last item remain.
+            while (actual.Exists(t => !t.Equals(last)) && res.Equals(last)) {                     // had there more than one element in source list => then select while no the same as last
                 res = actual[random.Next(actual.Count)];
             }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using EvtaDor.Infos;
-using EvtaDor.MsgBoxes;
 
 namespace EvtaDor.DialogsSimple
 {

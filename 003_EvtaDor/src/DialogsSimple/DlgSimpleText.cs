@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using EvtaDor.Delegates.DelegatesUniversal;
+using static EvtaDor.Delegates.DelegatesUniversal;
 
 namespace EvtaDor.DialogsSimple
 {

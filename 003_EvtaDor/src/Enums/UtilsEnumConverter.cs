@@ -28,7 +28,7 @@ namespace EvtaDor.Enums
         /// </summary>
         public override Object ConvertTo(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, Object value, Type destType)
         {
-            FieldInfo fi = enumType.GetField(Enum.GetName(enumType, value));
+            FieldInfo fi = enumType.GetField(System.Enum.GetName(enumType, value));
             DescriptionAttribute dna = (DescriptionAttribute)Attribute.GetCustomAttribute(fi, typeof(DescriptionAttribute));
 
             if (dna != null)
@@ -53,10 +53,10 @@ namespace EvtaDor.Enums
                 DescriptionAttribute dna = (DescriptionAttribute)Attribute.GetCustomAttribute(fi, typeof(DescriptionAttribute));
 
                 if ((dna != null) && ((String)value == dna.Description))
-                    return Enum.Parse(enumType, fi.Name);
+                    return System.Enum.Parse(enumType, fi.Name);
             }
 
-            return Enum.Parse(enumType, (String)value);
+            return System.Enum.Parse(enumType, (String)value);
         }
     }
 }

@@ -151,7 +151,7 @@ namespace EvtaDor.GUIControls
                         value -= Step;
                         // Rounding keeps repeated double steps from drifting. For example 0.1 +
                         // 0.2 gives 0.30000000000000004, which rounds to 0.3 with DecimalPlaces 1.
-                        value = Math.Round(value, DecimalPlaces);
+                        value = System.Math.Round(value, DecimalPlaces);
                         ValueDouble = (double)value;
                         break;
                 }
@@ -178,7 +178,7 @@ namespace EvtaDor.GUIControls
                         break;
                     case EnumValueType.Double:
                         value += Step;
-                        value = Math.Round(value, DecimalPlaces);
+                        value = System.Math.Round(value, DecimalPlaces);
                         ValueDouble = (double)value;
                         break;
                 }

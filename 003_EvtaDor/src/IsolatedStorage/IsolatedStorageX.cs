@@ -23,7 +23,7 @@ namespace EvtaDor.IsolatedStorage
         fileName = Path.Combine(fileDir, fileName);
       }
       // Any location type other than IsolatedStorageApplication uses the site store.
-      using (IsolatedStorageFile userStore = (locationType == SpecialDirs.EnumLocationType.IsolatedStorageApplication) ? IsolatedStorageFile.GetUserStoreForApplication() : IsolatedStorageFile.GetUserStoreForSite())
+      using (IsolatedStorageFile userStore = (locationType == SpecialDirs.EnumLocationType.IsolatedStorageApplication) ? IsolatedStorageFile.GetUserStoreForApplication() : IsolatedStorageFile.GetUserStoreForDomain())
       {
         try
         {
@@ -51,7 +51,7 @@ namespace EvtaDor.IsolatedStorage
         DirectoryCreateIfNotExists(locationType, fileDir);
         fileName = Path.Combine(fileDir, fileName);
       }
-      using (IsolatedStorageFile userStore = (locationType == SpecialDirs.EnumLocationType.IsolatedStorageApplication) ? IsolatedStorageFile.GetUserStoreForApplication() : IsolatedStorageFile.GetUserStoreForSite())
+      using (IsolatedStorageFile userStore = (locationType == SpecialDirs.EnumLocationType.IsolatedStorageApplication) ? IsolatedStorageFile.GetUserStoreForApplication() : IsolatedStorageFile.GetUserStoreForDomain())
       {
         try
         {
@@ -84,7 +84,7 @@ namespace EvtaDor.IsolatedStorage
           DirectoryCreateIfNotExists(locationType, fileDir);
           fileName = Path.Combine(fileDir, fileName);
         }
-        using (IsolatedStorageFile userStore = (locationType == SpecialDirs.EnumLocationType.IsolatedStorageApplication) ? IsolatedStorageFile.GetUserStoreForApplication() : IsolatedStorageFile.GetUserStoreForSite())
+        using (IsolatedStorageFile userStore = (locationType == SpecialDirs.EnumLocationType.IsolatedStorageApplication) ? IsolatedStorageFile.GetUserStoreForApplication() : IsolatedStorageFile.GetUserStoreForDomain())
         {
           using (IsolatedStorageFileStream iso = new IsolatedStorageFileStream(fileName, FileMode.Open, userStore))
           {
@@ -115,7 +115,7 @@ namespace EvtaDor.IsolatedStorage
           DirectoryCreateIfNotExists(locationType, fileDir);
           fileName = Path.Combine(fileDir, fileName);
         }
-        using (IsolatedStorageFile userStore = (locationType == SpecialDirs.EnumLocationType.IsolatedStorageApplication) ? IsolatedStorageFile.GetUserStoreForApplication() : IsolatedStorageFile.GetUserStoreForSite())
+        using (IsolatedStorageFile userStore = (locationType == SpecialDirs.EnumLocationType.IsolatedStorageApplication) ? IsolatedStorageFile.GetUserStoreForApplication() : IsolatedStorageFile.GetUserStoreForDomain())
         {
           using (IsolatedStorageFileStream iso = new IsolatedStorageFileStream(fileName, FileMode.Open, userStore))
           {
@@ -169,7 +169,7 @@ namespace EvtaDor.IsolatedStorage
           break;
         // -----------
         case SpecialDirs.EnumLocationType.IsolatedStorageSite:
-          using (IsolatedStorageFile userStore = IsolatedStorageFile.GetUserStoreForSite())
+          using (IsolatedStorageFile userStore = IsolatedStorageFile.GetUserStoreForDomain())
           {
             if (!userStore.DirectoryExists(directory))
             {
@@ -199,7 +199,7 @@ namespace EvtaDor.IsolatedStorage
           }
           break;
         case EvtaDor.DirsAndFiles.SpecialDirs.EnumLocationType.IsolatedStorageSite:
-          using (IsolatedStorageFile userStore = IsolatedStorageFile.GetUserStoreForSite())
+          using (IsolatedStorageFile userStore = IsolatedStorageFile.GetUserStoreForDomain())
           {
             userStore.DeleteFile(fileName);
           }

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using EvtaDor.Security.UserIdentAndPsw;
 using HttpServeDirAndFileUtils;
-using EvtaDor.Administrators;
 
 namespace EvtaDor.Server
 {

@@ -176,6 +176,7 @@ namespace EvtaDor.Setup
                 case SpecialDirs.EnumLocationType.StartUpExe:
                 case SpecialDirs.EnumLocationType.ActualUserApplicationData:
                 case SpecialDirs.EnumLocationType.AllUsersApplicationData:
+                default:
                     fDirectory = SpecialDirs.GetDirectory(LocationType);
                     break;
             }

@@ -1,11 +1,8 @@
 using System;
 using EvtaDor.Security;
 using System.Net.Sockets;
-using EvtaDor.MsgBoxes;
-using EvtaDor.Converts;
 using System.Windows.Controls;
 using System.Windows;
-using EvtaDor.Threading;
 using System.Windows.Media.Animation;
 using EvtaDor.Constants;
 

@@ -1,8 +1,5 @@
 using System;
-using EvtaDor.Converts;
-using EvtaDor.Administrators;
 using System.Net.Sockets;
-using EvtaDor.ProgressActivity;
 using System.Windows.Ink;
 using EvtaDor.Security;
 

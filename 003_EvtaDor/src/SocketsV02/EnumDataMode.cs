@@ -1,15 +1,10 @@
 using System;
 using System.Net.Sockets;
-using EvtaDor.MsgBoxes;
-using EvtaDor.Threading;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using EvtaDor.ProgressActivity;
-using EvtaDor.DirSupports;
 using EvtaDor.Constants;
-using EvtaDor.Converts;
 using EvtaDor.Security;
 using System.Windows.Ink;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Net.Sockets;
 using System.Windows;
-using EvtaDor.ProgressActivity;
 using System.Windows.Media.Animation;
 using System.Windows.Controls;
 using System.Media;

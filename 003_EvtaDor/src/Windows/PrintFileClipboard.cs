@@ -27,7 +27,7 @@ namespace EvtaDor.Windows
             var sizeY = element.ActualHeight;
             
             SaveFileDialog saveFileDialog = null;
-            if ((param & EnumTarget.ToMask) == EnumTarget.ToFile)
+            if ((param & EnumTarget.ToFile) == EnumTarget.ToFile)
             {
                 if (string.IsNullOrWhiteSpace(fileName))
                 {
@@ -88,7 +88,7 @@ namespace EvtaDor.Windows
                 Clipboard.SetImage(image1);
             }
 
-            if ((param & EnumTarget.ToMask) == EnumTarget.ToFile)
+            if ((param & EnumTarget.ToFile) == EnumTarget.ToFile)
             {
                 BitmapEncoder encoder = new PngBitmapEncoder();
                 encoder.Frames.Add(BitmapFrame.Create(image1));
@@ -97,10 +97,10 @@ namespace EvtaDor.Windows
                     encoder.Save(filestream);
                 }
 
-                if ((param & EnumTarget.ToMask) == EnumTarget.ToClipboard)
+                if ((param & EnumTarget.ToClipboard) == EnumTarget.ToClipboard)
                 {
                     // vlozi soubor, ale obrazovky do Clipboard, ale vlozi primo jako file --> Adobe Acrobat Read DC, Word atp.
-                    EvtaDor.Others.Clipboard.StoreFile(fileName);
+                    EvtaDor.Others.Clipboard.StoreFile(saveFileDialog.FileName);
                 }
             }
 

@@ -50,7 +50,7 @@ namespace EvtaDor.Xml
 
         public static void ClassToXmlFile<T>(string filePathName, T t, EnumParams param = EnumParams.None) where T : class, new()
         {
-            using (Stream stream = FileUtils02.OpenWrite(filePathName)) {
+            using (Stream stream = File.Create(filePathName)) {
                 try {
                     ClassToXmlTextStream<T>(stream, t, param);
                 }
@@ -93,14 +93,14 @@ namespace EvtaDor.Xml
         }
         public static T XmlFileToClass<T>(string filePathName) where T : class, new()
         {
-            using (Stream stream = FileUtils02.OpenRead(filePathName)) {
-                try {
+            try {
+                using (Stream stream = FileUtils02.OpenRead(filePathName)) {
                     return XmlTextStreamToClass<T>(stream);
                 }
-                catch (Exception ex) {
-                    ShowException("XmlFileToClass<T>", ex.ToString());
-                    return default(T);
-                }
+            }
+            catch (Exception ex) {
+                ShowException("XmlFileToClass<T>", ex.ToString());
+                return default(T);
             }
         }
 

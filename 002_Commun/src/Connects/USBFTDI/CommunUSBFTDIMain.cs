@@ -7,12 +7,9 @@ using System.IO;
 
 using Commun.Global;
 using Commun.Connects.Base;
-using EvtaDor.DataType;
 using EvtaDor.Controls;
-using EvtaDor.Controls.Description;
 using EvtaDor.Setup;
 using EvtaDor.Profile;
-using Commun.Settings;
 using Commun.Setup;
 
 
