@@ -44,15 +44,18 @@ namespace EvtaDor.FileStorage
     }
 
 
+    /// <summary>
+    /// Only GetDateTime has an answer here, the local time; other actions and requests give null.
+    /// </summary>
     public Task<string> ActionSpecial(EnumServerAction action)
     {
-      return null;
+      return Task.FromResult(action == EnumServerAction.GetDateTime ? EvtaDor.Time.TimeUtil01.DateTimeToString(DateTime.Now, EvtaDor.Time.TimeUtil01.EnumDateTimeFormat.YYYYyMMmDDd_HHhMMmSSs, EvtaDor.Time.TimeUtil01.EnumDateTimeLang.Universal) : null);
     }
 
 
     public Task<string> RequestData(string data)
     {
-      return null;
+      return Task.FromResult<string>(null);
     }
 
 
@@ -158,8 +161,7 @@ namespace EvtaDor.FileStorage
 
       foreach (var file in files)
       {
-        // Each entry must hold folder and name separated by '\\'; an entry without one gives an
-        // empty folder and an empty name.
+        // Each entry holds folder and name separated by '\\'; an entry without one is a bare name.
         var data = File.ReadAllText(Path.Combine(baseAddress, GetFilePath(file), GetFileName(file)));
         rows.Add(data);
       }
@@ -308,7 +310,7 @@ namespace EvtaDor.FileStorage
 
 
     /// <summary>
-    /// "a\\b\\c.txt" gives "c.txt"; with no backslash the result is empty, not the whole input.
+    /// "a\\b\\c.txt" gives "c.txt"; with no backslash the result is the whole input.
     /// </summary>
     private string GetFileName(string filePathName)
     {
@@ -317,7 +319,7 @@ namespace EvtaDor.FileStorage
       if (pos >= 0)
         return filePathName.Substring(pos + 1);
       else
-        return string.Empty;
+        return filePathName;
     }
 
 

@@ -219,7 +219,8 @@ namespace EvtaDor.FileStorage
 
     public Task StoreFileAsBinary(string path, string name, byte[] data, bool apend = false, EnumOtherParams paramsOthers = EnumOtherParams.None)
     {
-      return null;
+      // The bytes travel as Base64 text, marked by DataType=Binary; the reply is a status.
+      return ActionDone((apend) ? EnumServerAction.FileDataAppend : EnumServerAction.FileDataStore, path, name, Convert.ToBase64String(data), paramsOthers, EnumDataType.Binary);
     }
 
 
@@ -227,9 +228,9 @@ namespace EvtaDor.FileStorage
     {
       var task = new TaskCompletionSource<Object>();
 
-      // apend chooses FileDataApend over FileDataCreate, and the server decides what each one
+      // apend chooses FileDataAppend over FileDataStore, and the server decides what each one
       // does.
-      Action((apend) ? EnumServerAction.FileDataApend : EnumServerAction.FileDataCreate,
+      Action((apend) ? EnumServerAction.FileDataAppend : EnumServerAction.FileDataStore,
         EnumDataType.Text, path, name, data,
         delegate (Object dataOut)
         {
@@ -254,7 +255,7 @@ namespace EvtaDor.FileStorage
       // Uses Mini formatting, while the local store writes with None.
       string xmlString = EvtaDor.Xml.XmlSerialization.ClassToXmlString(data, EvtaDor.Xml.XmlSerialization.EnumParams.Mini);
 
-      Action((apend) ? EnumServerAction.FileDataApend : EnumServerAction.FileDataCreate,
+      Action((apend) ? EnumServerAction.FileDataAppend : EnumServerAction.FileDataStore,
         EnumDataType.Text, path, name, xmlString,
         delegate (Object dataOut)
         {
@@ -270,29 +271,33 @@ namespace EvtaDor.FileStorage
     }
 
 
+    /// <summary>
+    /// FileCreate and FileDelete with a directory and no file name act on the directory.
+    /// </summary>
     public Task CreateDir(string path, string name)
     {
-      var task = new TaskCompletionSource<Object>();
-
-      task.SetResult(null);
-      return task.Task;
+      return ActionDone(EnumServerAction.FileCreate, System.IO.Path.Combine(path ?? string.Empty, name), null, null);
     }
 
 
     public Task DeleteFile(string path, string name)
     {
-      var task = new TaskCompletionSource<Object>();
-
-      task.SetResult(null);
-      return task.Task;
+      return ActionDone(EnumServerAction.FileDelete, path, name, null);
     }
 
 
     public Task DeleteDir(string path)
     {
+      return ActionDone(EnumServerAction.FileDelete, path, null, null);
+    }
+
+
+    private Task ActionDone(EnumServerAction action, string path, string name, string data, EnumOtherParams prms = EnumOtherParams.None, EnumDataType dataType = EnumDataType.Text)
+    {
       var task = new TaskCompletionSource<Object>();
 
-      task.SetResult(null);
+      Action(action, dataType, path, name, data, delegate (Object dataOut) { task.SetResult(null); }, prms);
+
       return task.Task;
     }
 
@@ -320,6 +325,8 @@ namespace EvtaDor.FileStorage
         ValuesOutSet(EnumActionParams.Data.ToString(), data);
       if (prms != EnumOtherParams.None)
       ValuesOutSet(EnumActionParams.OtherParams.ToString(), prms.ToString());
+      if (dataType == EnumDataType.Binary)
+        ValuesOutSet(EnumActionParams.DataType.ToString(), dataType.ToString());
 
       Action(dataType,
         delegate (Object dataOut)
@@ -390,7 +397,7 @@ namespace EvtaDor.FileStorage
     // ========================================================================
     private string GetFilePath(string filePathName)
     {
-      // Splits at the last '/'; with no slash both the path and the name are empty.
+      // Splits at the last '/'; with no slash the path is empty and the name is the whole text.
       int pos = filePathName.LastIndexOf('/');
 
       if (pos >= 0)
@@ -407,7 +414,7 @@ namespace EvtaDor.FileStorage
       if (pos >= 0)
         return filePathName.Substring(pos + 1);
       else
-        return string.Empty;
+        return filePathName;
     }
 
 

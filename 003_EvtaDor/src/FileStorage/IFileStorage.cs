@@ -14,6 +14,7 @@ namespace EvtaDor.FileStorage
         FileName = 3,
         Data = 4,
         OtherParams = 5,
+        DataType = 6,
     }
 
     /// <summary>

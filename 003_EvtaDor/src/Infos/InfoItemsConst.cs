@@ -15,6 +15,10 @@ namespace EvtaDor.Infos
         public enum EnumShowType
         {
             /// <summary>
+            /// Zobrazit polozky
+            /// </summary>
+            ItemShow = 0x0001,
+            /// <summary>
             /// Samostatne radky
             /// </summary>
             Lines = 0x0002,
@@ -22,6 +26,10 @@ namespace EvtaDor.Infos
             /// Tabulkovy plan
             /// </summary>
             Tablet = 0x0004,
+            /// <summary>
+            /// Zobrazit hlavicku
+            /// </summary>
+            HeaderShow = 0x0008,
             /// <summary>
             /// Leve zarovnani
             /// </summary>

@@ -1,7 +1,7 @@
 using System;
 using EvtaDor.Server;
 using EvtaDor.Sockets;
-using EvtaDor.Security.UserIdentAndPsw;
+using static EvtaDor.Security.UserIdentAndPsw;
 namespace EvtaDor.Infos
 {
     /// <summary>

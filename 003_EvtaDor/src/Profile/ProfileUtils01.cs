@@ -200,6 +200,8 @@ namespace EvtaDor.Profile
             var p = dlgProfile.cbProfiles.SelectedItem as OneProfileSetup;
 
             setup.Items.ProfileLast = p.Name;
+            if (useNewProfileNow)
+                ProfileActual = p;
 
             // Also writes the checkbox states back to the settings; no restart happens here.
             SaveSettings(false);
@@ -272,7 +274,7 @@ namespace EvtaDor.Profile
 
             // Starts a new instance of this executable and then shuts this one down, so the new
             // profile takes effect at startup.
-            Process.Start(Application.ResourceAssembly.Location);
+            Process.Start(Environment.ProcessPath);
             Application.Current.Shutdown();
         }
 
@@ -300,7 +302,7 @@ namespace EvtaDor.Profile
             if (!restart)
                 return;
 
-            Process.Start(Application.ResourceAssembly.Location);
+            Process.Start(Environment.ProcessPath);
             Application.Current.Shutdown();
         }
 
@@ -325,15 +327,15 @@ namespace EvtaDor.Profile
                     p = XmlSerialization.XmlFileToClass<OneProfileSetup>(dir, OneProfileSetupFileName);
                 }
 
-                if (p == null && Path.GetFileNameWithoutExtension(dir) != ProfileUtils01.Default)
+                if (p == null && Path.GetFileName(dir) != ProfileUtils01.Default)
                 {
-                    p = new OneProfileSetup() { Name = Path.GetFileNameWithoutExtension(dir) };
+                    p = new OneProfileSetup() { Name = Path.GetFileName(dir) };
                 }
 
                 if (p != null)
                 {
                     // DirName is never serialized, so it always comes from the actual folder name.
-                    p.DirName = Path.GetFileNameWithoutExtension(dir);
+                    p.DirName = Path.GetFileName(dir);
                     profiles.Add(p);
                 }
             }

@@ -34,7 +34,7 @@ namespace EvtaDor.Security
 
             UserIdentAndPsw.CheckUserParams(InfoAppStatic.Info, InfoUserStatic.Info, InfoAppStatic.Info.AppActivation.SignKey, true);
 
-            if (InfoUserStatic.Info.UserError != InfoUser.EnumUserError.Ok)
+            if (InfoUserStatic.Info.UserError != UserIdentAndPsw.EnumUserErr.None)
             {
                 ActivationError = EnumActivationError.ErrActUsr;
                 return;
@@ -43,14 +43,14 @@ namespace EvtaDor.Security
             InfoUserStatic.Info.Psw = InfoUserStatic.Info.Psw.Substring(0, 7) + "---";
             UserIdentAndPsw.SetUserParams(InfoUserStatic.Info, true);  // inProg=true
 
-            if (InfoUserStatic.Info.UserType == InfoUser.EnumUserType.None ||
-                InfoUserStatic.Info.UserError != InfoUser.EnumUserError.Ok)
+            if (InfoUserStatic.Info.UserType == UserIdentAndPsw.EnumUserType.None ||
+                InfoUserStatic.Info.UserError != UserIdentAndPsw.EnumUserErr.None)
             {
                 ActivationError = EnumActivationError.ErrActUsr;
                 return;
             }
 
-            bool localActivation = (InfoUserStatic.Info.UserType > InfoUser.EnumUserType.User) || InfoUserStatic.Info.Ident.StartsWith("0000");
+            bool localActivation = (InfoUserStatic.Info.UserType > UserIdentAndPsw.EnumUserType.RegUser) || InfoUserStatic.Info.Ident.StartsWith("0000");
 
             AppActivation xAppActivation = new AppActivation();
             xAppActivation.InfoApp = InfoAppStatic.Info.Base;
@@ -245,7 +245,7 @@ namespace EvtaDor.Security
 
             UserIdentAndPsw.CheckUserParams(InfoAppStatic.Info, InfoUserStatic.Info, InfoAppStatic.Info.AppActivation.SignKey, false);
 
-            if (InfoUserStatic.Info.UserError != InfoUser.EnumUserError.Ok)
+            if (InfoUserStatic.Info.UserError != UserIdentAndPsw.EnumUserErr.None)
             {
                 ActivationError = EnumActivationError.ErrActUsr;
                 return;
@@ -253,8 +253,8 @@ namespace EvtaDor.Security
 
             UserIdentAndPsw.SetUserParams(InfoUserStatic.Info, true);  // inProg=true
 
-            if (InfoUserStatic.Info.UserType == InfoUser.EnumUserType.None ||
-                InfoUserStatic.Info.UserError != InfoUser.EnumUserError.Ok)
+            if (InfoUserStatic.Info.UserType == UserIdentAndPsw.EnumUserType.None ||
+                InfoUserStatic.Info.UserError != UserIdentAndPsw.EnumUserErr.None)
             {
                 ActivationError = EnumActivationError.ErrActUsr;
                 return;

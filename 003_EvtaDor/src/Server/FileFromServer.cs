@@ -54,6 +54,7 @@ namespace EvtaDor.Server
                     }
                     else
                     {
+                        userControl.Dispatcher.BeginInvoke(new Action(() => delegateOnFileDone?.Invoke(result)));
                     }
                 }
                 catch

@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using System.Windows;
-using EvtaDor.Security.UserIdentAndPsw;
-using HttpServeDirAndFileUtils;
+using static EvtaDor.Security.UserIdentAndPsw;
+using static EvtaDor.Server.HttpServeDirAndFileUtils;
 
 namespace EvtaDor.Server
 {

@@ -51,7 +51,7 @@ namespace EvtaDor.Server
 
             this.FileStoreAsText(path, name, data, (statusOut, tagOut) =>
             {
-                task.SetResult(123);
+                task.SetResult((int)statusOut);
             }, null, apend, paramsOthers);
 
             return task.Task;

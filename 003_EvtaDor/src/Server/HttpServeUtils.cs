@@ -18,7 +18,8 @@ public enum EnumActionParams : int
 	Action,
 	FileName,
 	Data,
-	OtherParams
+	OtherParams,
+	DataType
 	};
 
 public enum EnumServerAction : int
@@ -150,6 +151,24 @@ Start(
 //-------------------------------------------------------------
 public void FileStoreAsBinary(string path, string name, byte[] data, DoneBinary done, object tag = null, bool apend = false, EnumOtherParams paramsOthers = EnumOtherParams.None)
 {
+// The bytes travel as Base64 in the Data field, marked by DataType=Binary; the reply is a status.
+Start(
+	apend ? EnumServerAction.FileDataAppend : EnumServerAction.FileDataStore,
+	EnumDataType.Binary,
+	path, 
+	name,
+	Convert.ToBase64String(data),
+	tag,
+	(dataOut, tagOut) =>
+		{
+		EnumStatus status = EnumStatus.OK;
+		string temp = dataOut is byte[] ? Encoding.UTF8.GetString((byte[]) dataOut) : null;
+		ExtractStatus(ref temp, ref status);
+		if(done != null)
+			done(status, data, tagOut);
+		},
+	paramsOthers
+	);
 }
 //-------------------------------------------------------------
 public void FileLoadAsText(string path, string name, DoneString done, object tag = null)
@@ -180,7 +199,7 @@ public void FilesLoadAsText(string[] filesPathsNames, DoneString done = null, Do
 // every file has answered, whatever their status. With an empty array nothing is started and
 // doneAll is never called.
 int itemsTotalToDo = filesPathsNames.Length; //toDown
-for(int fi = 0; fi < itemsTotalToDo; fi++)
+for(int fi = 0; fi < filesPathsNames.Length; fi++)
 	{
 	FileLoadAsText(
 		GetFilePath(filesPathsNames[fi]), 
@@ -256,7 +275,7 @@ public void FilesLoadAsXmlToObject<T>(string path, string[] names, DoneParam<T> 
 // Same countdown as in FilesLoadAsText: doneAll runs once when the last file answers, and never
 // for an empty names array.
 int itemsTotalToDo = names.Length; //toDown
-for(int fi = 0; fi < itemsTotalToDo; fi++)
+for(int fi = 0; fi < names.Length; fi++)
 	{
 	FileLoadAsXmlToObject<T>(
 		path,  
@@ -378,13 +397,14 @@ switch(storageLocation)
 			ValuesOutSet(EnumActionParams.Data.ToString(), data);
 		if(otherParams != EnumOtherParams.None)
 			ValuesOutSet(EnumActionParams.OtherParams.ToString(), otherParams.ToString());
+		if(dataType == EnumDataType.Binary)
+			ValuesOutSet(EnumActionParams.DataType.ToString(), dataType.ToString());
 		Start(dataType, (dataOut, tagOut) => 
 			{
 			if(delegateOnResponseDoneObject == null)
 				return;
-			// Only file lists are split into a string array here; directory lists come back as raw
-			// text, which GetFilesOrDirectories then reports as Failed.
-			if(action == EnumServerAction.ListOfFiles)
+			// File and directory lists are split into a string array here.
+			if(action == EnumServerAction.ListOfFiles || action == EnumServerAction.ListOfDirectories)
 				{
 				EnumStatus statusTemp = EnumStatus.None;
 				string dataTemp = (string) dataOut;
@@ -438,6 +458,27 @@ switch(storageLocation)
 					}
 				}
 				break;
+			case EnumServerAction.GetDateTime:
+			case EnumServerAction.FileCreate:
+			case EnumServerAction.FileDelete:
+				{
+				object dataOut = null;
+				if(action == EnumServerAction.GetDateTime)
+					dataOut = EvtaDor.Time.TimeUtil01.DateTimeToString(DateTime.Now, EvtaDor.Time.TimeUtil01.EnumDateTimeFormat.YYYYyMMmDDd_HHhMMmSSs, EvtaDor.Time.TimeUtil01.EnumDateTimeLang.Universal);
+				if(action == EnumServerAction.FileCreate)
+					File.Create(Path.Combine(localDirectory, path, name)).Dispose();
+				if(action == EnumServerAction.FileDelete)
+					File.Delete(Path.Combine(localDirectory, path, name));
+				//
+				if(delegateOnResponseDoneObject != null)
+					{
+					if(!EventOnUIDispatcher)
+						delegateOnResponseDoneObject(dataOut, tag);
+					else
+						Application.Current.Dispatcher.BeginInvoke(new Action(() => { delegateOnResponseDoneObject(dataOut, tag); }));
+					}
+				}
+				break;
 			case EnumServerAction.FileDataStore:
 			case EnumServerAction.FileDataAppend:
 				{
@@ -456,6 +497,7 @@ switch(storageLocation)
 						File.WriteAllText(Path.Combine(localDirectory, path, name), data);
 						break;
 					case EnumDataType.Binary:
+						File.WriteAllBytes(Path.Combine(localDirectory, path, name), Convert.FromBase64String(data));
 						break;
 					}    
 				//
@@ -507,14 +549,14 @@ switch(storageLocation)
 //-------------------------------------------------------------
 private string GetFilePath(string filePathName)
 {
-// Paths use '/' separators; a name with no '/' gives an empty path and an empty name.
+// Paths use '/' separators; a name with no '/' gives an empty path and the whole text as the name.
 int index = filePathName.LastIndexOf('/');
 return index >= 0 ? filePathName.Substring(0, index) : string.Empty;
 }
 private string GetFileName(string filePathName)
 {
 int index = filePathName.LastIndexOf('/');
-return index >= 0 ? filePathName.Substring(index + 1) : string.Empty;
+return index >= 0 ? filePathName.Substring(index + 1) : filePathName;
 }
 //-------------------------------------------------------------
 //-------------------------------------------------------------

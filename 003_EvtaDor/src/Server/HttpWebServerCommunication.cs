@@ -68,8 +68,8 @@ webRequest.BeginGetRequestStream((asyncResultStream) =>
 				data = reader.ReadToEnd();
 				break;
 			case EnumDataType.Binary:
-				using(var reader = new System.IO.BinaryReader(responseStream))
-				data = reader.ReadBytes(Convert.ToInt32(responseStream.Length));
+				using(var reader = new System.IO.MemoryStream())
+				{ responseStream.CopyTo(reader); data = reader.ToArray(); }
 				break;
 			}
 		if(delegateOnResponseDone != null)

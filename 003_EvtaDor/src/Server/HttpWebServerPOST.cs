@@ -77,8 +77,8 @@ webRequest.BeginGetRequestStream((asyncResultStream) =>
 						data = reader.ReadToEnd();
 					break;
 				case EnumDataType.Binary:
-					using(var reader = new BinaryReader(responseStream))
-						data = reader.ReadBytes(Convert.ToInt32(responseStream.Length));
+					using(var reader = new MemoryStream())
+						{ responseStream.CopyTo(reader); data = reader.ToArray(); }
 					break;
 				}
 			if(delegateOnResponseDone != null)
