@@ -56,9 +56,9 @@ namespace EvtaDor.GUIControls
 
                INotifyPropertyChanged infoItems = null;
                infoItems = args.OldValue as INotifyPropertyChanged;
-               if (infoItems != null) infoItems.PropertyChanged -= ctrl.ValuePropertyChanged;
+               if (infoItems != null) infoItems.PropertyChanged -= ctrl.ValuesPropertyChanged;
                infoItems = args.NewValue as INotifyPropertyChanged;
-               if (infoItems != null) infoItems.PropertyChanged += ctrl.ValuePropertyChanged;
+               if (infoItems != null) infoItems.PropertyChanged += ctrl.ValuesPropertyChanged;
 
                ctrl.ReShow((List<IInfoItems>)args.NewValue);
            }));

@@ -71,7 +71,7 @@ namespace EvtaDor.GUIControls
 
         /// <summary>
         /// The working value, held as a double for both modes. Writing ValueInt or ValueDouble
-        /// copies into it, but clamping only changes this field and not the dependency property.
+        /// copies into it, and clamping writes the result back to the property of the mode.
         /// </summary>
         private double value = 0;
 
@@ -196,6 +196,10 @@ namespace EvtaDor.GUIControls
                 value = Min;          
             if (value > Max)        
                 value = Max;         
+            if (ValueType == EnumValueType.Int)
+                ValueInt = (int)value;
+            else
+                ValueDouble = value;
              ValueToShow();
         }
 

@@ -12,19 +12,6 @@ namespace EvtaDor.Sockets
     using System.Threading;
     using System.Windows.Forms;
 
-    #region Verejne delegaty
-
-    public delegate void DelegateReceiveBinary(object obj, byte value);
-    public delegate void DelegateReceiveBinaryField(object obj, byte[] values);
-    public delegate void DelegateReceiveChar(object obj, char value);
-    public delegate void DelegateReceiveString(object obj, string value);
-    public delegate void DelegateReceiveObject(object obj, object value);
-    public delegate void DelegateClientConnect(object obj, uint count);
-    public delegate void DelegateClientDisConnect(object obj);
-    public delegate void DelegateClientException(object obj, Exception e);
-
-    #endregion
-
     /// <summary>
     /// Objekt pre komunikaciu pomocou socketov
     /// </summary>
@@ -314,13 +301,15 @@ namespace EvtaDor.Sockets
             receiveServerStop = true;
             tcpListener.Stop();
             
-            receiveThread.Abort();
-
-            ClientSocketClose();
+            // Ends a blocked read of the connected client, so that the receive thread closes it and stops.
+            try { tcpClient?.Client.Shutdown(SocketShutdown.Both); } catch (Exception) { }
 
             receiveThread.Join();
 
+            ClientSocketClose();
+
             sotketConnectType = EnumSocketConnentType.None;
+            connected = false;
         }
 
         /// <summary>
@@ -385,13 +374,12 @@ namespace EvtaDor.Sockets
 
             if (receiveThread != null)
             {
+                // Closing the stream ends the blocked read; the receive thread then closes the rest.
                 if (networkStream != null)
                 {
                     networkStream.Close();
-                    networkStream = null;
                 }
 
-                receiveThread.Abort();
                 receiveThread.Join();
 
                 receiveThread = null;
@@ -620,6 +608,8 @@ namespace EvtaDor.Sockets
         /// <returns></returns>
         public bool Send(byte value)
         {
+            if (binaryWriter == null) return false;
+            binaryWriter.Write(value);
             return true;
         }
 
@@ -750,7 +740,18 @@ namespace EvtaDor.Sockets
         /// <returns></returns>
         public int Read(ref string readData)
         {
-            return 0;
+            if (textReader == null) return 0;
+
+            try
+            {
+                readData = textReader.ReadLine();
+            }
+            catch (IOException)
+            {
+                readData = null;
+            }
+
+            return (readData == null) ? 0 : readData.Length;
         }
 
         /// <summary>

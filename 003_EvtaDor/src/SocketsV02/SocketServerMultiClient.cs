@@ -217,6 +217,10 @@ namespace EvtaDor.SocketsV02
             tempClient.OnClientConnect += new DelegateClientConnect(OnServerClientConnect);
             tempClient.OnClientReceiveByte += new DelegateClientReceiveByte(OnServerClientReceiveByte);
             tempClient.OnClientReceiveBytes += new DelegateClientReceiveBytes(OnServerClientReceiveBytes);
+            tempClient.OnClientReceiveChar += new DelegateClientReceiveChar(OnServerClientReceiveChar);
+            tempClient.OnClientExceptionSocket += new DelegateClientException(OnServerClientExceptionSocket);
+            tempClient.OnClientExceptionIO += new DelegateClientException(OnServerClientExceptionIO);
+            tempClient.OnClientException += new DelegateClientException(OnServerClientException);
             tempClient.OnClientReceiveString += new DelegateClientReceiveString(OnServerClientReceiveString);
             tempClient.OnClientReceiveObject += new DelegateClientReceiveObject(OnServerClientReceiveObject);
             tempClient.OnClientDisConnect += new DelegateClientDisConnect(OnServerClientDisConnect);
@@ -238,6 +242,10 @@ namespace EvtaDor.SocketsV02
             client.OnClientConnect -= new DelegateClientConnect(OnServerClientConnect);
             client.OnClientReceiveByte -= new DelegateClientReceiveByte(OnServerClientReceiveByte);
             client.OnClientReceiveBytes -= new DelegateClientReceiveBytes(OnServerClientReceiveBytes);
+            client.OnClientReceiveChar -= new DelegateClientReceiveChar(OnServerClientReceiveChar);
+            client.OnClientExceptionSocket -= new DelegateClientException(OnServerClientExceptionSocket);
+            client.OnClientExceptionIO -= new DelegateClientException(OnServerClientExceptionIO);
+            client.OnClientException -= new DelegateClientException(OnServerClientException);
             client.OnClientReceiveString -= new DelegateClientReceiveString(OnServerClientReceiveString);
             client.OnClientReceiveObject -= new DelegateClientReceiveObject(OnServerClientReceiveObject);
             client.OnClientDisConnect -= new DelegateClientDisConnect(OnServerClientDisConnect);
@@ -273,6 +281,34 @@ namespace EvtaDor.SocketsV02
             if (delServerReceiveBytes != null)
             {
                 delServerReceiveBytes(this, client, value);
+            }
+        }
+        private void OnServerClientReceiveChar(ClientBaseClass client, char value)
+        {
+            if (delServerReceiveChar != null)
+            {
+                delServerReceiveChar(this, client, value);
+            }
+        }
+        private void OnServerClientExceptionSocket(ClientBaseClass client, Exception e)
+        {
+            if (delServerClientExceptionSocket != null)
+            {
+                delServerClientExceptionSocket(this, e);
+            }
+        }
+        private void OnServerClientExceptionIO(ClientBaseClass client, Exception e)
+        {
+            if (delServerClientExceptionIO != null)
+            {
+                delServerClientExceptionIO(this, e);
+            }
+        }
+        private void OnServerClientException(ClientBaseClass client, Exception e)
+        {
+            if (delServerClientException != null)
+            {
+                delServerClientException(this, e);
             }
         }
         private void OnServerClientReceiveString(ClientBaseClass client, string value)
@@ -364,6 +400,11 @@ namespace EvtaDor.SocketsV02
             add { this.delClientReceiveBytes += value; }
             remove { this.delClientReceiveBytes -= value; }
         }
+        public event DelegateClientReceiveChar OnClientReceiveChar
+        {
+            add { this.delClientReceiveChar += value; }
+            remove { this.delClientReceiveChar -= value; }
+        }
         public event DelegateClientReceiveString OnClientReceiveString
         {
             add { this.delClientReceiveString += value; }
@@ -437,8 +478,8 @@ namespace EvtaDor.SocketsV02
             clientReceiveStop = true;
             if (Client != null && Client.Connected)
             {
+                // Closing the client ends the blocked read, and with it the receive thread.
                 Client.Close();
-                clientReceiveThread.Abort();
                 clientReceiveThread.Join();
                 clientReceiveThread = null;
             }
@@ -608,6 +649,10 @@ namespace EvtaDor.SocketsV02
         #region Send
         public bool Send(byte value)
         {
+            if (binaryWriter == null)
+                return false;
+
+            binaryWriter.Write(value);
             return true;
         }
 
