@@ -35,6 +35,11 @@ namespace Commun.Global
             COMVCP = 0x10,
             [DescriptionAttribute(Name = "USB (GUID/VID/PID)")]
             USBDev = 0x20,
+            /// <summary>
+            /// The host leaves the choice of the link to the saved setup.
+            /// </summary>
+            [DescriptionAttribute(Name = "Auto")]
+            ConAuto = 0x40,
 
             /// <summary>
             /// All is the OR of every real connection bit (0x02|0x04|0x08|0x10|0x20 = 0x3E), so it
@@ -76,6 +81,8 @@ namespace Commun.Global
             Default = 0x00, // With Cmd only, need FrstCmd
             NoIdentCheck = 0x01,  // all incoming bytes
             NoWaitToAnswer = 0x02,  // not to Wait to answer with same cmd - simple protocol
+            Ok = 0x03,  // answer with same cmd that carries data
+            UniversalPaket = 0x04,  // any answer but the streamed X packets - start/stop while measuring
         }
 
 
@@ -85,7 +92,7 @@ namespace Commun.Global
         public enum EnumSendEndRecvStatus
         {
             None = 0x00, // No Wait
-            OK = 0x01,
+            Ok = 0x01,
             TimeOut = 0x02,
             Error = 0x03,
         }

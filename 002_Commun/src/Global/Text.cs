@@ -5,13 +5,13 @@ namespace Commun.Global
     public class Text
     {
         /// <summary>
-        /// If resource lookup throws, the key comes back in brackets.
+        /// A key with no text, or a failed lookup, gives the key in brackets.
         /// </summary>
         public static string GetText(string strKey)
         {
             try
             {
-                return CommunAppBase.Properties.Resources.ResourceManager.GetString(strKey);
+                return CommunAppBase.Properties.Resources.ResourceManager.GetString(strKey) ?? "[" + strKey + "]";
             }
             catch
             {

@@ -49,10 +49,9 @@ namespace Commun.Connects.SerialPort
             serialPort = new System.IO.Ports.SerialPort(SetupParamsItems.name, baudRate);
             try
             {
-                serialPort.Open();
-                // The read buffer size is set only after Open succeeds; an exception here skips it
-                // without closing the port, and the IsOpen check below still applies.
+                // The read buffer size can only be set while the port is closed.
                 serialPort.ReadBufferSize = 64 * 1024 * 1024;
+                serialPort.Open();
             }
             catch (Exception ex)
             {
@@ -142,7 +141,7 @@ namespace Commun.Connects.SerialPort
             {
                 if (SetupParamsWrap.IsLoaded == false)
                 {
-                    SetupParamsWrap.LoadOrCreate();
+                    SetupParamsWrap.LoadOrCreate(true);
                 }
                 return SetupParamsWrap.Items;
             }

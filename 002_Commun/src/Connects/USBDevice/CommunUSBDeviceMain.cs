@@ -487,7 +487,7 @@ namespace Commun.Connects.USBDevice
         /// </summary>
         public int ReceiveInt(ref byte[] bufferOut, int bufferSizeOut)
         {
-            if ((ReceiveTypeLow == ConstsCommun.EnumReceiveType.None)
+            if ((ReceiveTypeLow == ConstsCommun.EnumReceiveType.ByCheck)
                 || (ReceiveTypeLow == ConstsCommun.EnumReceiveType.ByOneTimer)
                 || (ReceiveTypeLow == ConstsCommun.EnumReceiveType.ByOneThreat))
             {

@@ -189,4 +189,20 @@ namespace Commun.Protocols.TextTypeA
       numberBefore = false;
     }
   }
+
+  /// <summary>
+  /// The packet that the device commands are built with, for example "C7 V=2 X=1".
+  /// </summary>
+  public class PaketToSend : PaketToSendAdrTypeNameData
+  {
+    /// <summary>
+    /// A packet with one group of one value, for example name "C", group "V" and 10 give "C8 V=10".
+    /// </summary>
+    public void CreateSimplePaket(string name, string dataName, int value)
+    {
+      BeginName(name);
+      AddDataNameAndValues(dataName, value);
+      End();
+    }
+  }
 }
