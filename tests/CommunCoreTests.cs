@@ -87,6 +87,7 @@ namespace Tests
       using PtyPair pty = new PtyPair();
       using System.IO.Ports.SerialPort far = pty.OpenB();
       CommunSerialPortMain.SetupParamsItems.name = pty.A;
+      CommunSerialPortMain.SetupSave();
       StaticSetupApp.SetupCntPrmsItems.paketRecvType = ConstsCommun.EnumReceiveType.ByOneThreat;
 
       ProtocolBaseMain protocol = new ProtocolBaseMain(new CommunSerialPortMain());
@@ -123,6 +124,7 @@ namespace Tests
       using PtyPair pty = new PtyPair();
       using System.IO.Ports.SerialPort far = pty.OpenB();
       CommunSerialPortMain.SetupParamsItems.name = pty.A;
+      CommunSerialPortMain.SetupSave();
       StaticSetupApp.SetupCntPrmsItems.paketRecvType = ConstsCommun.EnumReceiveType.ByCheck;
       StaticSetupApp.SetupCntPrmsItems.paketsRecvInterval = 2000;
       try

@@ -141,7 +141,7 @@ namespace Commun.Connects.SerialPort
             {
                 if (SetupParamsWrap.IsLoaded == false)
                 {
-                    SetupParamsWrap.LoadOrCreate(true);
+                    SetupParamsWrap.LoadOrCreate();
                 }
                 return SetupParamsWrap.Items;
             }

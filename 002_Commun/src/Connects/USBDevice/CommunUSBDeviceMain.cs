@@ -269,8 +269,9 @@ namespace Commun.Connects.USBDevice
 
 
         /// <summary>
-        /// Stops the threads with the stop flags and Abort, waiting up to 200 s for each to end,
-        /// then releases the endpoints and the device. All errors are ignored.
+        /// Stops the threads with the stop flags, waiting up to 200 s for each to end (thread A ends
+        /// after its current read), then releases the endpoints and the device. All errors are
+        /// ignored.
         /// </summary>
         public void StopInt()
         {
@@ -280,9 +281,7 @@ namespace Commun.Connects.USBDevice
                 {
                     if (receiveThreadA != null)
                     {
-                        receiveThreadA.Abort();
                         receiveStopA = true;
-                        receiveThreadA.Abort();
                         Thread.Sleep(1000);
                         receiveThreadA.Join(TimeSpan.FromSeconds(200));
                     }
@@ -295,9 +294,7 @@ namespace Commun.Connects.USBDevice
                 {
                     if (receiveThreadB != null)
                     {
-                        receiveThreadB.Abort();
                         receiveStopB = true;
-                        receiveThreadB.Abort();
                         Thread.Sleep(1000);
                         receiveThreadB.Join(TimeSpan.FromSeconds(200));
                     }
@@ -367,6 +364,7 @@ namespace Commun.Connects.USBDevice
         private const int recvBufferSize = 1024000;
 
         private Queue<byte[]> buffers = new Queue<byte[]>();
+        private Queue<int> buffersCounts = new Queue<int>();
         private Queue<byte[]> buffersTemp = new Queue<byte[]>();
         private Object lockObject = new Object();
 
@@ -413,8 +411,9 @@ namespace Commun.Connects.USBDevice
                             return;
                         }
                     }
-                    while (bytesTemp == 0);
+                    while (bytesTemp == 0 && receiveStopA == false);
 
+                    buffersCounts.Enqueue(bytesTemp);
                     buffers.Enqueue(bufferRecv);
                 }
 
@@ -437,9 +436,8 @@ namespace Commun.Connects.USBDevice
                     {
                         bufferRecv = buffers.Dequeue();
 
-                        // The full chunk size is passed, not the number of bytes actually read, so
-                        // every chunk adds 1024 bytes to the ring.
-                        DoBufferGlobal(bufferRecv, RecvBufferLowSizeUsed);
+                        // Only the bytes that thread A read go to the ring.
+                        DoBufferGlobal(bufferRecv, buffersCounts.Dequeue());
 
                         buffersTemp.Enqueue(bufferRecv);
                     }
@@ -454,20 +452,22 @@ namespace Commun.Connects.USBDevice
 
         /// <summary>
         /// Copies the chunk into the ring and wraps at the end. For example, with the store
-        /// position at 1023500 and 1024 bytes, 500 bytes go to the end and 524 to the start. Only
-        /// bytes from the chunk's start are copied, so the 524 repeat its first bytes.
+        /// position at 1023500 and 1024 bytes, the first 500 bytes go to the end and the other 524
+        /// to the start.
         /// </summary>
         private void DoBufferGlobal(byte[] bufferTemp, int bytesTemp)
         {
             int rw = 0;
+            int posTemp = 0;
             while (bytesTemp > 0)
             {
                 rw = bytesTemp;
                 // There is no check against unread data, so if the reader falls more than
                 // recvBufferSize behind, older bytes are overwritten.
                 if (recvBufferPosStore + rw > recvBufferSize) rw = recvBufferSize - recvBufferPosStore;
-                Array.Copy(bufferTemp, 0, recvBuffer, recvBufferPosStore, rw);
+                Array.Copy(bufferTemp, posTemp, recvBuffer, recvBufferPosStore, rw);
 
+                posTemp += rw;
                 bytesTemp -= rw;
                 recvBufferPosStore += rw;
                 if (recvBufferPosStore == recvBufferSize) recvBufferPosStore = 0;

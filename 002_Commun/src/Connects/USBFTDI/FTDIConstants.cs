@@ -140,22 +140,22 @@ namespace Commun.Connects.USBFTDI
                                             int lngFlags);
 
         /// <summary>
-        /// Handles are held as UInt32 throughout this library.
+        /// Handles are pointers (FT_HANDLE), held as IntPtr throughout this library.
         /// </summary>
         [DllImport("FTD2XX.dll", EntryPoint = "FT_Open", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTOpen(int iDevice, out UInt32 ftHandle);
+        public static extern FTStatus FTOpen(int iDevice, out IntPtr ftHandle);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_OpenEx", CallingConvention =CallingConvention.Winapi)]
-        public static extern FTStatus FTOpenEx([MarshalAs(UnmanagedType.LPArray)] byte[] data, FTOpenBy openBy, out UInt32 ftHandle);
+        public static extern FTStatus FTOpenEx([MarshalAs(UnmanagedType.LPArray)] byte[] data, FTOpenBy openBy, out IntPtr ftHandle);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_Close", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTClose(UInt32 ftHandle);
+        public static extern FTStatus FTClose(IntPtr ftHandle);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_ResetDevice", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTResetDevice(UInt32 ftHandle);
+        public static extern FTStatus FTResetDevice(IntPtr ftHandle);
         
         [DllImport("FTD2XX.dll", EntryPoint = "FT_Write", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTWrite(UInt32 ftHandle,
+        public static extern FTStatus FTWrite(IntPtr ftHandle,
                                 [MarshalAs(UnmanagedType.LPArray)] byte[] data, UInt32 dwBytesToWrite, out UInt32 lpdwBytesWritten);
 
         /// <summary>
@@ -163,76 +163,76 @@ namespace Commun.Connects.USBFTDI
         /// array.
         /// </summary>
         [DllImport("FTD2XX.dll", EntryPoint = "FT_Read", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTRead(UInt32 ftHandle, IntPtr lpBuffer, UInt32 dwBytesToRead, out UInt32 lpdwBytesReturned);
+        public static extern FTStatus FTRead(IntPtr ftHandle, IntPtr lpBuffer, UInt32 dwBytesToRead, out UInt32 lpdwBytesReturned);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_Read", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTRead2(UInt32 ftHandle,
+        public static extern FTStatus FTRead2(IntPtr ftHandle,
                                 [MarshalAs(UnmanagedType.LPArray)] byte[] data, UInt32 dwBytesToRead, out UInt32 lpdwBytesReturned);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_Purge", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTPurge(UInt32 ftHandle, FTPurgeMask dwMask);
+        public static extern FTStatus FTPurge(IntPtr ftHandle, FTPurgeMask dwMask);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_GetQueueStatus", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTGetQueueStatus(UInt32 ftHandle, out UInt32 lpdwAmountInRxQueue);
+        public static extern FTStatus FTGetQueueStatus(IntPtr ftHandle, out UInt32 lpdwAmountInRxQueue);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_GetStatus", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTGetStatus(UInt32 ftHandle, out UInt32 lpdwAmountInRxQueue, out UInt32 lpdwAmountInTxQueue, out UInt32 lpdwEventStatus);
+        public static extern FTStatus FTGetStatus(IntPtr ftHandle, out UInt32 lpdwAmountInRxQueue, out UInt32 lpdwAmountInTxQueue, out UInt32 lpdwEventStatus);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_GetLatencyTimer", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTGetLatencyTimer(UInt32 ftHandle, out byte pucTimer);
+        public static extern FTStatus FTGetLatencyTimer(IntPtr ftHandle, out byte pucTimer);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_SetLatencyTimer", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTSetLatencyTimer(UInt32 ftHandle, byte pucTimer);
+        public static extern FTStatus FTSetLatencyTimer(IntPtr ftHandle, byte pucTimer);
 
         /// <summary>
         /// Second size argument is the USB transfer size for outgoing data.
         /// </summary>
         [DllImport("FTD2XX.dll", EntryPoint = "FT_SetUSBParameters", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTSetUSBParameters(UInt32 ftHandle, UInt32 dwInTransferSize, UInt32 dwOutTransferSize);
+        public static extern FTStatus FTSetUSBParameters(IntPtr ftHandle, UInt32 dwInTransferSize, UInt32 dwOutTransferSize);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_SetBaudRate", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTSetBaudRate(UInt32 ftHandle, UInt32 dwBaudRate);
+        public static extern FTStatus FTSetBaudRate(IntPtr ftHandle, UInt32 dwBaudRate);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_SetBitMode", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTSetBitMode(UInt32 ftHandle, byte mask, byte mode);
+        public static extern FTStatus FTSetBitMode(IntPtr ftHandle, byte mask, byte mode);
 
         /// <summary>
         /// Sets the flow control mode and the XON/XOFF characters.
         /// </summary>
         [DllImport("FTD2XX.dll", EntryPoint = "FT_SetFlowControl", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTSetFlowControl(UInt32 ftHandle, UInt16 usFlowControl, byte uxon, byte uxoff);
+        public static extern FTStatus FTSetFlowControl(IntPtr ftHandle, UInt16 usFlowControl, byte uxon, byte uxoff);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_SetDataCharacteristics", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTSetDataCharacteristics(UInt32 ftHandle, byte uWordLength, byte uStopBits, byte uParity);
+        public static extern FTStatus FTSetDataCharacteristics(IntPtr ftHandle, byte uWordLength, byte uStopBits, byte uParity);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_SetRts", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTSetRts(UInt32 ftHandle);
+        public static extern FTStatus FTSetRts(IntPtr ftHandle);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_ClrRts", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTClrRts(UInt32 ftHandle);
+        public static extern FTStatus FTClrRts(IntPtr ftHandle);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_SetDtr", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTSetDtr(UInt32 ftHandle);
+        public static extern FTStatus FTSetDtr(IntPtr ftHandle);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_ClrDtr", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTClrDtr(UInt32 ftHandle);
+        public static extern FTStatus FTClrDtr(IntPtr ftHandle);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_EE_UASize", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTEEUASize(UInt32 ftHandle, out UInt32 lpdwSize);
+        public static extern FTStatus FTEEUASize(IntPtr ftHandle, out UInt32 lpdwSize);
 
         /// <summary>
         /// Reads the user area of the EEPROM into an unmanaged buffer; FT_EE_UASize gives how large
         /// it is.
         /// </summary>
         [DllImport("FTD2XX.dll", EntryPoint = "FT_EE_UARead", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTEEUARead(UInt32 ftHandle, IntPtr pucData, UInt32 dwDataLen, out UInt32 lpdwBytesRead);
+        public static extern FTStatus FTEEUARead(IntPtr ftHandle, IntPtr pucData, UInt32 dwDataLen, out UInt32 lpdwBytesRead);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_EE_UAWrite", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTEEUAWrite(UInt32 ftHandle, IntPtr pucData, UInt32 dwDataLen);
+        public static extern FTStatus FTEEUAWrite(IntPtr ftHandle, IntPtr pucData, UInt32 dwDataLen);
 
         //FT_GetComPortNumber (for virtual COM port installed with ForceD2XX=0, and NumOfPort!=0x00)
         [DllImport("FTD2XX.dll", EntryPoint = "FT_GetComPortNumber", CallingConvention = CallingConvention.Winapi)]
-        public static extern FTStatus FTGetComPortNumber(UInt32 ftHandle, out Int32 lpdwAmountInRxQueue);
+        public static extern FTStatus FTGetComPortNumber(IntPtr ftHandle, out Int32 lpdwAmountInRxQueue);
 
         #endregion
 

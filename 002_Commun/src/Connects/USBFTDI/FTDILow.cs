@@ -17,7 +17,7 @@ namespace Commun.Connects.USBFTDI
         /// <summary>
         /// 0 means no device has been opened; CloseDevice tests for it.
         /// </summary>
-        uint ftHandle = 0; // handle for USB device
+        IntPtr ftHandle = IntPtr.Zero; // handle for USB device
         FTDIConstants.FTStatus ftStatus = FTDIConstants.FTStatus.OtherError; // Status code from each function
         bool isOpen = false;
 
@@ -104,7 +104,7 @@ namespace Commun.Connects.USBFTDI
         /// <param name="serialNumber">serial number to open</param>
         public void OpenDeviceBySerialNumber(string serialNumber)   //open by serial number
             {
-            ftStatus = FTDIConstants.FTOpenEx(System.Text.Encoding.ASCII.GetBytes(serialNumber), FTDIConstants.FTOpenBy.SerialNumber, out ftHandle);
+            ftStatus = FTDIConstants.FTOpenEx(System.Text.Encoding.ASCII.GetBytes(serialNumber + "\0"), FTDIConstants.FTOpenBy.SerialNumber, out ftHandle);
 
             if (ftStatus != FTDIConstants.FTStatus.OK)
                 {
@@ -125,7 +125,7 @@ namespace Commun.Connects.USBFTDI
         public void CloseDevice()
             {
             // Returns quietly when no handle was ever obtained.
-            if (ftHandle == 0)
+            if (ftHandle == IntPtr.Zero)
                 {
                 return;
                 }

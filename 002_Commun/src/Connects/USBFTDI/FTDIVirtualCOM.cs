@@ -12,7 +12,7 @@ namespace Commun.Connects.USBFTDI
         /// Static handle shared by all calls, so calls made at the same time on different threads
         /// would overwrite each other's handle.
         /// </summary>
-        static uint ftHandleTemp = 0;
+        static System.IntPtr ftHandleTemp = System.IntPtr.Zero;
 
         /// <summary>
         /// Opens the device briefly to ask which COM port number it has, then closes it. Returns -2
@@ -20,7 +20,7 @@ namespace Commun.Connects.USBFTDI
         /// </summary>
         public static int GetVCPNumber(string serialNumber)
             {
-            FTDIConstants.FTStatus status = FTDIConstants.FTOpenEx(System.Text.Encoding.ASCII.GetBytes(serialNumber), FTDIConstants.FTOpenBy.SerialNumber, out ftHandleTemp);
+            FTDIConstants.FTStatus status = FTDIConstants.FTOpenEx(System.Text.Encoding.ASCII.GetBytes(serialNumber + "\0"), FTDIConstants.FTOpenBy.SerialNumber, out ftHandleTemp);
 
             if (status != FTDIConstants.FTStatus.OK) return -2; ;
 
