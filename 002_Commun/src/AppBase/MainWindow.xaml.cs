@@ -44,8 +44,9 @@ namespace Commun.AppBase
 
       string profilePath = System.IO.Path.Combine(EvtaDor.DirsAndFiles.SpecialDirs.GetDirectory(EvtaDor.DirsAndFiles.SpecialDirs.EnumLocationType.Documents),
                                                           "Setup", "Profiles");
-      // Profiles must be initialised before the title below reads ProfileActualName.
-      ProfileStatic.Profiles.Init(this, profilePath, null);
+      // Profiles must be initialised before the title below reads ProfileActualName. The window is
+      // not shown yet, so it cannot own the profile dialog.
+      ProfileStatic.Profiles.Init(null, profilePath, null);
 
       Protocol = new Protocols.TextTypeA.ProtocolTextTypeAMain(new Connects.Base.ConnectsBase());
       SetState(EnumAppState.Started);

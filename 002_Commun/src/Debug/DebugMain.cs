@@ -6,7 +6,7 @@ namespace Commun.Debug
   /// <summary>
   /// The packet log of the Commun window: one line a packet in ListViewOutput and the count
   /// "received/sent" in TextBlockOutput, written on the window's thread. Nothing is logged while no
-  /// list is set.
+  /// list is set or CommunAppExt.DebugOutput is off.
   /// </summary>
   public static class DebugMain
   {
@@ -29,7 +29,7 @@ namespace Commun.Debug
     private static void Add(string line, bool recv)
     {
       ListView list = ListViewOutput;
-      if (list == null)
+      if ((list == null) || !AppExt.CommunAppExt.DebugOutput)
         return;
       list.Dispatcher.BeginInvoke(new Action(() =>
       {

@@ -66,7 +66,7 @@ namespace Commun.Setup
       new TabControlItemInfo
       {
         tabName = "Komunikace",
-        tabContent = "/CommunAppBase;component/src/Connects/Base/UCCnctConfig01.xaml",
+        tabContent = "/CommunAppBase;component/Connects/Base/UCCnctConfig01.xaml",
         dataToFromPage = new object[] { SetupCntPrmsWrap },
       },
     };

@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace Commun
+{
+    /// <summary>
+    /// Commun on its own: opens the Commun window.
+    /// </summary>
+    public partial class App : Application
+    {
+    }
+}
