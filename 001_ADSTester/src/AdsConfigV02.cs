@@ -624,9 +624,9 @@ namespace ADSTester
                 if (UtilsSimpleGraph.valueEvrAnable)
                 {
                     valueSumCount++;
-                    // Updates the average after valueEvrCount+1 packets, but divides the sum by
-                    // valueEvrCount. All eight channels are processed, enabled or not.
-                    if (valueSumCount > UtilsSimpleGraph.valueEvrCount)
+                    // Updates the average after valueEvrCount packets, the count the sum is
+                    // divided by. All eight channels are processed, enabled or not.
+                    if (valueSumCount >= UtilsSimpleGraph.valueEvrCount)
                     {
                         // calculate avereage valus - evr
                         for (int i = 0; i < 8; i++)
