@@ -20,8 +20,10 @@ namespace Tests
       using PtyPair pty = new PtyPair();
       using System.IO.Ports.SerialPort far = pty.OpenB();
       StaticSetupApp.SetupCntPrmsItems.connectType = ConstsCommun.ConnectType.COMVCP;
-      CommunSerialPortMain.SetupParamsItems.name = pty.A;
-      CommunSerialPortMain.SetupParamsItems.baudRate = ConstsCommun.SerialBaudRate.Baud_115200;
+      // One read of the setup: on a first run the next read would load the file just created.
+      SetupParamsCOM com = CommunSerialPortMain.SetupParamsItems;
+      com.name = pty.A;
+      com.baudRate = ConstsCommun.SerialBaudRate.Baud_115200;
       CommunSerialPortMain.SetupSave();
 
       ConnectsBase link = new ConnectsBase();
@@ -59,8 +61,9 @@ namespace Tests
     public void UsbLinkWithoutItsDeviceDoesNotOpen()
     {
       StaticSetupApp.SetupCntPrmsItems.connectType = ConstsCommun.ConnectType.USBDev;
-      CommunUSBDeviceMain.SetupParamsItems.vid = "0x0483";
-      CommunUSBDeviceMain.SetupParamsItems.pid = "22336";
+      SetupParamsUSBDev usb = CommunUSBDeviceMain.SetupParamsItems;
+      usb.vid = "0x0483";
+      usb.pid = "22336";
       CommunUSBDeviceMain.SetupSave();
 
       ConnectsBase link = new ConnectsBase();
