@@ -31,8 +31,7 @@ namespace Tests
 
       using PtyPair pty = new PtyPair();
       using System.IO.Ports.SerialPort far = pty.OpenB();
-      CommunSerialPortMain.SetupParamsItems.name = pty.A;
-      CommunSerialPortMain.SetupSave();
+      pty.SetComLink();
       StaticSetupApp.SetupCntPrmsItems.paketRecvType = ConstsCommun.EnumReceiveType.ByOneThreat;
 
       ProtocolBaseMain protocol = new ProtocolBaseMain(new CommunSerialPortMain());

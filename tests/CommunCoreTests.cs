@@ -18,14 +18,8 @@ namespace Tests
     public void PaketToSendBuildsTheDeviceCommands()
     {
       PaketToSend paket = new PaketToSend { IdentMax = 99 };
-      paket.BeginName("C");
-      paket.AddDataNameAndValues("V", 2);
-      paket.AddDataNameAndValues("X", 1);
-      paket.End();
-      Assert.Equal("C1 V=2 X=1", paket.Paket);
-
       paket.CreateSimplePaket("C", "V", 10);
-      Assert.Equal("C2 V=10", paket.Paket);
+      Assert.Equal("C1 V=10", paket.Paket);
 
       paket.BeginName("C");
       paket.AddDataNameAndValues("V", 11);
@@ -36,7 +30,7 @@ namespace Tests
       paket.AddDataValues(7);
       paket.AddDataValues(1);
       paket.End();
-      Assert.Equal("C3 V=11 A=1 C=3 D=6;7;1", paket.Paket);
+      Assert.Equal("C2 V=11 A=1 C=3 D=6;7;1", paket.Paket);
     }
 
     [Fact]
@@ -86,8 +80,7 @@ namespace Tests
     {
       using PtyPair pty = new PtyPair();
       using System.IO.Ports.SerialPort far = pty.OpenB();
-      CommunSerialPortMain.SetupParamsItems.name = pty.A;
-      CommunSerialPortMain.SetupSave();
+      pty.SetComLink();
       StaticSetupApp.SetupCntPrmsItems.paketRecvType = ConstsCommun.EnumReceiveType.ByOneThreat;
 
       ProtocolBaseMain protocol = new ProtocolBaseMain(new CommunSerialPortMain());
@@ -123,8 +116,7 @@ namespace Tests
     {
       using PtyPair pty = new PtyPair();
       using System.IO.Ports.SerialPort far = pty.OpenB();
-      CommunSerialPortMain.SetupParamsItems.name = pty.A;
-      CommunSerialPortMain.SetupSave();
+      pty.SetComLink();
       StaticSetupApp.SetupCntPrmsItems.paketRecvType = ConstsCommun.EnumReceiveType.ByCheck;
       StaticSetupApp.SetupCntPrmsItems.paketsRecvInterval = 2000;
       try

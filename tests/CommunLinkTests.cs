@@ -20,11 +20,7 @@ namespace Tests
       using PtyPair pty = new PtyPair();
       using System.IO.Ports.SerialPort far = pty.OpenB();
       StaticSetupApp.SetupCntPrmsItems.connectType = ConstsCommun.ConnectType.COMVCP;
-      // One read of the setup: on a first run the next read would load the file just created.
-      SetupParamsCOM com = CommunSerialPortMain.SetupParamsItems;
-      com.name = pty.A;
-      com.baudRate = ConstsCommun.SerialBaudRate.Baud_115200;
-      CommunSerialPortMain.SetupSave();
+      pty.SetComLink();
 
       ConnectsBase link = new ConnectsBase();
       byte[] buffer = new byte[100];

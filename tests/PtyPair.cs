@@ -36,6 +36,17 @@ namespace Tests
       return port;
     }
 
+    /// <summary>
+    /// Points Commun's saved COM link at end A. The setup is read once before it is saved: on a
+    /// first run the next read would load the file just created.
+    /// </summary>
+    public void SetComLink()
+    {
+      Commun.Connects.SerialPort.SetupParamsCOM com = Commun.Connects.SerialPort.CommunSerialPortMain.SetupParamsItems;
+      com.name = A;
+      Commun.Connects.SerialPort.CommunSerialPortMain.SetupSave();
+    }
+
     public void Dispose()
     {
       try { socat.Kill(); socat.WaitForExit(); } catch { }
