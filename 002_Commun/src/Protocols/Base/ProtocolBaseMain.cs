@@ -109,13 +109,22 @@ namespace Commun.Protocols.Base
 
     /// <summary>
     /// Reads what the link holds now and raises OnPaketReceivedBytes for each packet that it
-    /// completes. Gives the count read, 0 for nothing, -1 without a link.
+    /// completes. Gives the count read, 0 for nothing, -1 without a link or when the read fails
+    /// (a device pulled out, say).
     /// </summary>
     public int Check()
     {
       lock (receiveLock)
       {
-        int count = iCommun.Receive(ref bufferIn, bufferIn.Length);
+        int count;
+        try
+        {
+          count = iCommun.Receive(ref bufferIn, bufferIn.Length);
+        }
+        catch (Exception)
+        {
+          return -1;
+        }
         for (int i = 0; i < count; i++)
         {
           byte b = bufferIn[i];
