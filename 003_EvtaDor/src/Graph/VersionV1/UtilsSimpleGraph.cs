@@ -177,7 +177,7 @@ namespace EvtaDor.Graph.VersionV1
         private static void Clear()
         {
             g.Clear(Color.White);
-            int y = ValueToY(0, 1);
+            int y = ValueToY(0, items.Count > 0 ? items[0].ValueMax : 1);
             g.DrawLine(penOsaX, 0, y, dlgShowData.Width, y);
         }
     }
