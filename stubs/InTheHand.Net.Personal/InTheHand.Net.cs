@@ -141,14 +141,12 @@ namespace InTheHand.Net.Bluetooth
 
   public class DiscoverDevicesEventArgs : EventArgs
   {
-    public DiscoverDevicesEventArgs(BluetoothDeviceInfo[] devices, object userState)
+    public DiscoverDevicesEventArgs(BluetoothDeviceInfo[] devices)
     {
       Devices = devices;
-      UserState = userState;
     }
 
     public BluetoothDeviceInfo[] Devices { get; }
-    public object UserState { get; }
   }
 
   /// <summary>
@@ -167,7 +165,7 @@ namespace InTheHand.Net.Bluetooth
     public void DiscoverDevicesAsync(int maxDevices, bool authenticated, bool remembered, bool unknown, bool discoverableOnly, object state)
     {
       SynchronizationContext context = SynchronizationContext.Current ?? new SynchronizationContext();
-      context.Post(_ => DiscoverDevicesComplete?.Invoke(this, new DiscoverDevicesEventArgs(new BluetoothDeviceInfo[0], state)), null);
+      context.Post(_ => DiscoverDevicesComplete?.Invoke(this, new DiscoverDevicesEventArgs(new BluetoothDeviceInfo[0])), null);
     }
 
     public void Dispose()

@@ -9,8 +9,6 @@ namespace LibUsbDotNet.Main
   public enum ErrorCode
   {
     None = 0,
-    IoTimedOut = -2,
-    DeviceNotOpen = -5,
   }
 
   public enum WriteEndpointID : byte
