@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using EvtaDor.Sockets;
 using EvtaDor.SocketsV02;
 using EvtaDor.WPFTable;
@@ -88,6 +89,20 @@ namespace Tests
       client.DisConnectAsClient();
       server.DisConnectAsServer();
 
+      // BinaryField mode: fields of two bytes both ways; the server's read ends when the client leaves.
+      port = TempDir.FreePort();
+      BlockingCollection<byte[]> fields = new BlockingCollection<byte[]>();
+      server = new SocketUniversal01(SocketUniversal01.EnumDataMode.BinaryField);
+      server.OnReceiveBinaryField += (ptr, values) => { fields.Add(values); if (values.SequenceEqual(new byte[] { 2, 3 })) ptr.Send(new byte[] { 0xFE, 0xFF }); };
+      server.ConnectAsServer("127.0.0.1", port);
+      client = new SocketUniversal01(SocketUniversal01.EnumDataMode.BinaryField);
+      client.OnReceiveBinaryField += (ptr, values) => fields.Add(values);
+      Connected(client, port);
+      Assert.True(client.Send(new byte[] { 0x41, 1, 2, 3 }));
+      Assert.Equal(new[] { new byte[] { 0x41, 1 }, new byte[] { 2, 3 }, new byte[] { 0xFE, 0xFF } }, new[] { Take(fields), Take(fields), Take(fields) });
+      client.DisConnectAsClient();
+      Assert.True(Task.Run(server.DisConnectAsServer).Wait(wait), "the server's disconnect hangs");
+
       // Object mode, and a client that reads text on request instead of by event.
       port = TempDir.FreePort();
       BlockingCollection<object> objects = new BlockingCollection<object>();
@@ -159,6 +174,20 @@ namespace Tests
       Assert.True(chars.Send("x"));
       Assert.Equal("char x", Take(events));
       chars.DisConnect();
+      server.Stop();
+
+      // BinaryField mode: the server sees the client leave.
+      port = TempDir.FreePort();
+      server = new SocketServerMultiClient { Address = "127.0.0.1", Port = port, DataMode = EnumDataMode.BinaryField };
+      events = new BlockingCollection<string>();
+      server.OnReceiveBytes += (s, c, values) => events.Add("bytes " + BitConverter.ToString(values));
+      server.OnClientDisConnect += (s, c) => events.Add("disconnect");
+      server.Start();
+      SocketClient fields = Connected(new SocketClient { Address = "127.0.0.1", Port = port, DataMode = EnumDataMode.BinaryField });
+      Assert.True(fields.Send(new byte[] { 0x41, 1, 2, 3 }));
+      Assert.Equal(new[] { "bytes 41-01", "bytes 02-03" }, new[] { Take(events), Take(events) });
+      fields.DisConnect();
+      Assert.Equal("disconnect", Take(events));
       server.Stop();
 
       port = TempDir.FreePort();

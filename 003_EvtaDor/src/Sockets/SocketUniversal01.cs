@@ -536,7 +536,12 @@ namespace EvtaDor.Sockets
                             break;
                         case EnumDataMode.BinaryField:
                             inByteArray = binaryReader.ReadBytes(binaryFieldLength);
-                            if (delegateReceiveBinaryField != null) delegateReceiveBinaryField.Invoke(this, inByteArray);
+                            if (inByteArray.Length == 0)
+                            {
+                                receiveClientStop = true;
+                            }
+                            else
+                                if (delegateReceiveBinaryField != null) delegateReceiveBinaryField.Invoke(this, inByteArray);
                             break;
                         case EnumDataMode.Char:
                             inChar = textReader.Read();

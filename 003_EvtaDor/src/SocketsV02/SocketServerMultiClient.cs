@@ -585,7 +585,11 @@ namespace EvtaDor.SocketsV02
                             break;
                         case EnumDataMode.BinaryField:
                             receiveBytes = binaryReader.ReadBytes(binaryFieldLength);
-                            if (delClientReceiveBytes != null) delClientReceiveBytes(this, receiveBytes);
+                            if (receiveBytes.Length == 0)
+                            {
+                                clientReceiveStop = true;
+                            }
+                            else if (delClientReceiveBytes != null) delClientReceiveBytes(this, receiveBytes);
                             break;
                         case EnumDataMode.Char:
                             receiveChar1 = textReader.Read();
