@@ -702,11 +702,12 @@ namespace ADSTester
 
                     // Turns the marker's pixel row into a value. The graph middle is
                     // (Height-50)/2+32; the distance from it is scaled so that half the height
-                    // equals the full range, then divided by the optical zoom. The sign is flipped
-                    // because screen y grows downward.
+                    // equals the full range, then divided by the optical zoom, and the optical shift
+                    // that the graph adds is taken back out. The sign is flipped because screen y
+                    // grows downward.
                     int  val = posVer - (UtilsSimpleGraph.dlgShowData.Height - 50) / 2 - 32;
                     val = val * (bits16or24 ? GlobalConsts.ConstValue24bitsMax : GlobalConsts.ConstValue16bitsMax) / (UtilsSimpleGraph.dlgShowData.Height / 2);
-                    val = (int)(val / UtilsSimpleGraph.opticalZoom);
+                    val = (int)(val / UtilsSimpleGraph.opticalZoom) + UtilsSimpleGraph.opticalShift;
 
                     // The stream handler is not on the UI thread, so the text update goes through
                     // the dispatcher.
