@@ -280,7 +280,7 @@ namespace EvtaDor.Graph.VersionV2
             int xsn = xStart;
             // This loads the value at dataPos first, so the first segment starts from the first
             // visible sample.
-            for (int k = 0; k < items.Count; k++) items[k].FetchValue(dataPos);
+            for (int k = 0; k < items.Count; k++) { items[k].FetchValue(dataPos); items[k].valueLast = items[k].value; }
 
             for (int i = 0; i < dataCountInt; i++)
             {
