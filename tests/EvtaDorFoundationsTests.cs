@@ -196,6 +196,10 @@ namespace Tests
       weighted.NextValue(10);
       weighted.NextValue(20);
       Assert.Equal(140.0 / 6, weighted.NextValue(30), 6);
+      // A window of 0 keeps just the newest value.
+      Everage single = new Everage(Everage.EnumEverageType.Simple, 0);
+      Assert.Equal(5, single.NextValue(5));
+      Assert.Equal(7, single.NextValue(7));
 
       SpeedMeter meter = new SpeedMeter { CountNax = 3 };
       Assert.True(meter.Count());

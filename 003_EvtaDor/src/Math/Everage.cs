@@ -72,8 +72,8 @@ namespace EvtaDor.Math
       lock (this)
       {
         // Trimming to items - 1 before the Add keeps at most 'items' values. If items is 0 or
-        // less, the loop still leaves the new value, so one value always remains.
-        while (values.Count >= items)
+        // less, the loop empties the list and the new value is kept, so one value always remains.
+        while (values.Count > 0 && values.Count >= items)
         {
           values.RemoveAt(0);
         }
@@ -140,7 +140,7 @@ namespace EvtaDor.Math
           }
           else
           {
-            while (values.Count >= items)
+            while (values.Count > 0 && values.Count >= items)
             {
               values.RemoveAt(0);
             }
