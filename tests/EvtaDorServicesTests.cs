@@ -163,6 +163,9 @@ namespace Tests
 
       Assert.Equal((int)HttpServeDirAndFileUtils.EnumStatus.OK, await storage.StoreFileAsText("d", "1.txt", "one"));
       Assert.Equal((int)HttpServeDirAndFileUtils.EnumStatus.OK, await storage.StoreFileAsText("", "2.txt", "two"));
+      Task<int> down = new EvtaDor.Server.FileStorageServer("http://127.0.0.1:" + TempDir.FreePort() + "/script.php").StoreFileAsText("d", "1.txt", "one");
+      Assert.Same(down, await Task.WhenAny(down, Task.Delay(10000)));
+      Assert.Equal((int)HttpServeDirAndFileUtils.EnumStatus.Failed, await down);
       TaskCompletionSource<bool> stored = new TaskCompletionSource<bool>();
       storage.FileStoreAsBinary("d", "3.bin", new byte[] { 7, 0, 9 }, (status, data, tag) => stored.SetResult(status == HttpServeDirAndFileUtils.EnumStatus.OK));
       Assert.True(await stored.Task);

@@ -57,10 +57,13 @@ webRequest.BeginGetRequestStream((asyncResultStream) =>
 	//
 	requestLocal.BeginGetResponse((asyncResultResponse) =>
 		{
+		object data = null;
+		// A server that cannot be reached or answers with an HTTP error status gives a null result.
+		try
+			{
 		var request = asyncResultResponse.AsyncState as HttpWebRequest;
 		var response = (HttpWebResponse) request.EndGetResponse(asyncResultResponse);
 		Stream responseStream = response.GetResponseStream();
-		object data = null;
 		switch(dataType)
 			{
 			case EnumDataType.Text:
@@ -71,6 +74,11 @@ webRequest.BeginGetRequestStream((asyncResultStream) =>
 				using(var reader = new System.IO.MemoryStream())
 				{ responseStream.CopyTo(reader); data = reader.ToArray(); }
 				break;
+			}
+			}
+		catch
+			{
+			data = null;
 			}
 		if(delegateOnResponseDone != null)
 			{
