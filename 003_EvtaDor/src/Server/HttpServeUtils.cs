@@ -209,7 +209,7 @@ for(int fi = 0; fi < filesPathsNames.Length; fi++)
 			if(done != null)
 				done(statusOut, dataOut, tagOut);
 			//
-			int itemTotalAfterOne = --itemsTotalToDo;
+			int itemTotalAfterOne = System.Threading.Interlocked.Decrement(ref itemsTotalToDo);
 			//
 			if(itemTotalAfterOne == 0)
 				{
@@ -285,7 +285,7 @@ for(int fi = 0; fi < names.Length; fi++)
 			if(done != null)
 				done(statusOut, dataOut, tagOut);
 			//
-			int itemTotalAfterOne = --itemsTotalToDo;
+			int itemTotalAfterOne = System.Threading.Interlocked.Decrement(ref itemsTotalToDo);
 			//
 			if(itemTotalAfterOne == 0)
 				{
