@@ -89,8 +89,8 @@ namespace EvtaDor.FileStorage
         delegate (Object outObject)
         {
           // Action turns the reply into a string array only when the status is OK and the text is
-          // not empty.
-          task.SetResult((string[])outObject);
+          // not empty; any other reply gives null.
+          task.SetResult(outObject as string[]);
         }
       );
 
@@ -105,7 +105,7 @@ namespace EvtaDor.FileStorage
       Action(EnumServerAction.ListOfDirectories, EnumDataType.Text, path, filter, null,
         delegate (Object outObject)
         {
-          task.SetResult((string[])outObject);
+          task.SetResult(outObject as string[]);
         }
       );
 
