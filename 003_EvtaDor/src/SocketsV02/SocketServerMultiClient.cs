@@ -168,12 +168,19 @@ namespace EvtaDor.SocketsV02
             serverReceiveStop = true;
             tcpListener.Stop();
             serverReceiveThread.Join();
-            while (clients.Count > 0)
+            SocketClientServer[] tempClients;
+            lock (clients)
             {
-                var tempClient = clients[clients.Count - 1];
+                tempClients = clients.ToArray();
+            }
+            foreach (var tempClient in tempClients)
+            {
                 tempClient.ReceiveStop();
             }
-            clients.Clear();
+            lock (clients)
+            {
+                clients.Clear();
+            }
             this.IsConnected = false;
         }
         #endregion
