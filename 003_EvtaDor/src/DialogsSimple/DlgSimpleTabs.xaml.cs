@@ -33,12 +33,13 @@ namespace EvtaDor.DialogsSimple
         }
 
         /// <summary>
-        /// Close is called explicitly because the hidden DialogResult does not close the window.
+        /// The hidden DialogResult does not close the window; the window's own DialogResult closes
+        /// the modal dialog and gives ShowDialog its result.
         /// </summary>
         private void OKButtonClick(object sender, RoutedEventArgs e)
         {
             this.DialogResult = true;
-            Close();
+            base.DialogResult = true;
         }
 
         private void CancelButtonClick(object sender, RoutedEventArgs e)

@@ -236,8 +236,15 @@ namespace EvtaDor.DialogsSimple
                         }
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
+                    // A page or a save that fails is shown, and the caller is told that the
+                    // settings were not all taken over.
+                    MessageBox.Show(ex.Message, this.Header, MessageBoxButton.OK);
+                    if (this.OnDlgClosed != null)
+                    {
+                        this.OnDlgClosed(false);
+                    }
                 }
             };
 
