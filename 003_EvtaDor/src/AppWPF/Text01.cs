@@ -10,17 +10,17 @@ namespace EvtaDor.AppWPF
         {
             // Grows Arial from size 1 in steps of one until the text reaches the width or height,
             // then steps back one. If size 13 is the first to reach the box, size 12 is returned.
-            // The text must fit at size 1, since size 0 is not a valid font size.
+            // Size 1 is the least returned, also for an empty text, which measures as no size.
             int size = 0;
             Font rfont = null;
             do {
                 rfont = new Font ("Arial", ++size);
                 Size res = TextRenderer.MeasureText (text, rfont, new Size(width, height));
-                if (res.Width >= width || res.Height >= height)
+                if (res.IsEmpty || res.Width >= width || res.Height >= height)
                     break;
             } while (true);
 
-            rfont = new Font ("Arial", --size);
+            rfont = new Font ("Arial", size > 1 ? --size : size);
             return rfont;
         }
 

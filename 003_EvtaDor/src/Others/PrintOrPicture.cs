@@ -63,9 +63,11 @@ namespace EvtaDor.Others
             enc = new PngBitmapEncoder();
             break;
         }//switch (sfd.FilterIndex)
-        // The element is rendered unscaled here, so when scale > 1 only the top-left part of the
-        // larger bitmap is filled.
-        screenBitmap.Render(element);
+        // The element is drawn at 'scale' through a VisualBrush, as for the clipboard below.
+        DrawingVisual dvFile = new DrawingVisual() { Transform = new ScaleTransform(scale, scale) };
+        using (var context = dvFile.RenderOpen())
+          context.DrawRectangle(new VisualBrush(element), null, new Rect(new Point(), new Size((int)(element.ActualWidth), (int)(element.ActualHeight))));
+        screenBitmap.Render(dvFile);
         enc.Frames.Add(BitmapFrame.Create(screenBitmap));
         using (FileStream fs = File.Open(sfd.FileName, FileMode.Create))
         { enc.Save(fs); }
