@@ -31,6 +31,14 @@ namespace Tests
       paket.AddDataValues(1);
       paket.End();
       Assert.Equal("C2 V=11 A=1 C=3 D=6;7;1", paket.Paket);
+
+      // Each default history entry named after a command sends that command's code.
+      foreach (string line in ConstsApp.fileContentHistoryDefault)
+      {
+        System.Text.RegularExpressions.Match entry = System.Text.RegularExpressions.Regex.Match(line, "V=(\\d+).*\"(\\w+)\"");
+        if (Enum.TryParse(entry.Groups[2].Value, out ConstsPaket.EnumCmd cmd))
+          Assert.Equal((int)cmd, int.Parse(entry.Groups[1].Value));
+      }
     }
 
     [Fact]

@@ -45,10 +45,10 @@ namespace Commun.Global
             "C V=11 \"SetParams\"",
             "C V=12 \"GetParams\"",
 
-            "C V=15 \"GetVlalue\"",
-            "C V=16 D=0 \"SetSpeed\"",
-            "C V=17 D=0 \"SetGain\"",
-            "C V=18 D=0 \"SetData\"",
+            "C V=19 \"GetVlalue\"",
+            "C V=15 D=0 \"SetSpeed\"",
+            "C V=16 D=0 \"SetGain\"",
+            "C V=17 D=0 \"SetData\"",
             "C V=19 \"GetValue\"",
         };
 
