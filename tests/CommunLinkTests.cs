@@ -58,6 +58,10 @@ namespace Tests
     {
       StaticSetupApp.SetupCntPrmsItems.connectType = ConstsCommun.ConnectType.USBDev;
       SetupParamsUSBDev usb = CommunUSBDeviceMain.SetupParamsItems;
+      usb.vid = usb.pid = new SetupParamsUSBDev().vid;
+      CommunUSBDeviceMain.SetupSave();
+      Assert.False(new ConnectsBase().Start());
+
       usb.vid = "0x0483";
       usb.pid = "22336";
       CommunUSBDeviceMain.SetupSave();

@@ -21,9 +21,16 @@ namespace Commun.Connects.USBDevice
         public CommunUSBDeviceMain()
         {
             // Int32Converter accepts decimal, and hexadecimal with a 0x prefix, for example
-            // "0x0483" gives 1155. The default "---" throws here, in the constructor.
-            VID = (int)(new System.ComponentModel.Int32Converter().ConvertFromString(SetupParamsItems.vid));
-            PID = (int)(new System.ComponentModel.Int32Converter().ConvertFromString(SetupParamsItems.pid));
+            // "0x0483" gives 1155. The default "---" does not convert and leaves 0, which no device
+            // matches, so Start reports that the link did not open.
+            try
+            {
+                VID = (int)(new System.ComponentModel.Int32Converter().ConvertFromString(SetupParamsItems.vid));
+                PID = (int)(new System.ComponentModel.Int32Converter().ConvertFromString(SetupParamsItems.pid));
+            }
+            catch (ArgumentException)
+            {
+            }
 
             EndPointSend = SetupParamsItems.endpointSend;
             EndPointRead = SetupParamsItems.endpointReceive;
@@ -363,9 +370,9 @@ namespace Commun.Connects.USBDevice
         /// </summary>
         private const int recvBufferSize = 1024000;
 
-        private Queue<byte[]> buffers = new Queue<byte[]>();
-        private Queue<int> buffersCounts = new Queue<int>();
-        private Queue<byte[]> buffersTemp = new Queue<byte[]>();
+        private System.Collections.Concurrent.ConcurrentQueue<byte[]> buffers = new System.Collections.Concurrent.ConcurrentQueue<byte[]>();
+        private System.Collections.Concurrent.ConcurrentQueue<int> buffersCounts = new System.Collections.Concurrent.ConcurrentQueue<int>();
+        private System.Collections.Concurrent.ConcurrentQueue<byte[]> buffersTemp = new System.Collections.Concurrent.ConcurrentQueue<byte[]>();
         private Object lockObject = new Object();
 
         private byte[] recvBuffer = new byte[recvBufferSize];
@@ -393,13 +400,9 @@ namespace Commun.Connects.USBDevice
                 // ms each, are repeated until some data arrives. A read exception ends the thread.
                 while (receiveStopA == false)
                 {
-                    if (buffersTemp.Count == 0) { }
-
-
-                    // Queue<T> is not thread-safe and is used here by two threads without a lock.
-                    // Dequeue throws when the pool is empty, which ends the thread through the
-                    // outer catch.
-                    bufferRecv = buffersTemp.Dequeue();
+                    // The queues are shared with thread B, so they are concurrent ones. While
+                    // thread B has every pool buffer, this waits for one to come back.
+                    if (!buffersTemp.TryDequeue(out bufferRecv)) continue;
                     do
                     {
                         try
@@ -432,12 +435,11 @@ namespace Commun.Connects.USBDevice
 
                 while (receiveStopB == false)
                 {
-                    while (buffers.Count > 0)
+                    while (buffers.TryDequeue(out bufferRecv))
                     {
-                        bufferRecv = buffers.Dequeue();
-
-                        // Only the bytes that thread A read go to the ring.
-                        DoBufferGlobal(bufferRecv, buffersCounts.Dequeue());
+                        // Only the bytes that thread A read go to the ring; A queues the count
+                        // before the buffer.
+                        DoBufferGlobal(bufferRecv, buffersCounts.TryDequeue(out int bytesRead) ? bytesRead : 0);
 
                         buffersTemp.Enqueue(bufferRecv);
                     }
