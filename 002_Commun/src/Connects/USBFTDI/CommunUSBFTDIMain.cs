@@ -74,6 +74,8 @@ namespace Commun.Connects.USBFTDI
             catch (Exception ar)
                 {
                 MessageBox.Show(ar.ToString(), "CommunUSBFTDIMain - Start");
+                // The device is closed again, so it is not left locked for the next open.
+                usb.CloseDevice();
                 return false;
                 }
 

@@ -43,11 +43,14 @@ namespace Commun.Connects.USBFTDI
 
                 // Get description
                 status = FTDIConstants.FT_GetDeviceString(i, data, (int)FTDIConstants.FTListFlags.ByIndex | (int)FTDIConstants.FTOpenBy.Description);
+                // A device whose strings cannot be read, e.g. one unplugged meanwhile, is left out.
+                if (status != FTDIConstants.FTStatus.OK) continue;
                 // The length comes from the first zero byte, so the text stops there.
                 info.Description = System.Text.Encoding.ASCII.GetString(data, 0, Array.IndexOf(data, (byte)0));
 
                 // Get serial number
                 status = FTDIConstants.FT_GetDeviceString(i, data, (int)FTDIConstants.FTListFlags.ByIndex | (int)FTDIConstants.FTOpenBy.SerialNumber);
+                if (status != FTDIConstants.FTStatus.OK) continue;
                 info.SerialNumber = System.Text.Encoding.ASCII.GetString(data, 0, Array.IndexOf(data, (byte)0));
 
                 // Filter by description

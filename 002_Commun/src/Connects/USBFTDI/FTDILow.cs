@@ -95,6 +95,7 @@ namespace Commun.Connects.USBFTDI
 
             if (ftStatus != FTDIConstants.FTStatus.OK) return false;
 
+            isOpen = true;
             return true;
             }
 
@@ -133,8 +134,9 @@ namespace Commun.Connects.USBFTDI
             ftStatus = FTDIConstants.FTStatus.OtherError;
             ftStatus = FTDIConstants.FTClose(ftHandle);
             // Cleared before the status check, so the device counts as closed even when FT_Close
-            // reports an error and the method throws.
+            // reports an error and the method throws; a second close then returns quietly.
             isOpen = false;
+            ftHandle = IntPtr.Zero;
 
             if (ftStatus != FTDIConstants.FTStatus.OK) throw new USBChipFTDIException(ftStatus);
             }
@@ -316,9 +318,10 @@ namespace Commun.Connects.USBFTDI
         public bool SetUSBParameters(byte latencyTime, UInt32 dwInTransferSize)
             {
             ftStatus = FTDIConstants.FTSetLatencyTimer(ftHandle, latencyTime);
+            if (ftStatus != FTDIConstants.FTStatus.OK) return false;
             ftStatus = FTDIConstants.FTSetUSBParameters(ftHandle, dwInTransferSize, 4096);
 
-            return true;
+            return ftStatus == FTDIConstants.FTStatus.OK;
             }
 
         /// <summary>
