@@ -320,6 +320,7 @@ namespace Commun.AppBase
     private void WindowOnClosing(object sender, System.ComponentModel.CancelEventArgs e)
     {
       CommunAppExt.DebugOutput = false;
+      timerForSpeed.Stop();
       DebugMain.ListViewOutput = null;
       DebugMain.TextBlockOutput = null;
 

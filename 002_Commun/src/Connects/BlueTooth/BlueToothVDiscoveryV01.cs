@@ -215,9 +215,11 @@ namespace Commun.Connects.BlueTooth
             }
             catch (Exception ex)
             {
-                // If an error is reported here and the task was never completed, the returned task
-                // never finishes.
+                // The error is shown, the header timer stopped and a task not yet completed ends
+                // with null, as for a cancelled dialog.
                 MessageBox.Show(ex.ToString());
+                timer.Stop();
+                task.TrySetResult(null);
             }
 
             return task.Task;
