@@ -430,6 +430,12 @@ namespace ADSTester
                 // Values are copied by position, not by address, so the file must hold at least as
                 // many entries as the grid.
                 var storeRegsIn = XmlSerialization.XmlFileToClass<StoreRegValues>(pathStoreRegPredef, d.FileName);
+                // A file that is no saved register set loads as null and changes nothing.
+                if (storeRegsIn == null)
+                {
+                    MessageBox.Show("Soubor neobsahuje ulozene registry!", "!!! Chyba !!!");
+                    return;
+                }
 
                 for (int i = 0; i < registry.Count; i++)
                 {
@@ -706,7 +712,7 @@ namespace ADSTester
                     // that the graph adds is taken back out. The sign is flipped because screen y
                     // grows downward.
                     int  val = posVer - (UtilsSimpleGraph.dlgShowData.Height - 50) / 2 - 32;
-                    val = val * (bits16or24 ? GlobalConsts.ConstValue24bitsMax : GlobalConsts.ConstValue16bitsMax) / (UtilsSimpleGraph.dlgShowData.Height / 2);
+                    val = (int)((long)val * (bits16or24 ? GlobalConsts.ConstValue24bitsMax : GlobalConsts.ConstValue16bitsMax) / (UtilsSimpleGraph.dlgShowData.Height / 2));
                     val = (int)(val / UtilsSimpleGraph.opticalZoom) + UtilsSimpleGraph.opticalShift;
 
                     // The stream handler is not on the UI thread, so the text update goes through
