@@ -65,7 +65,8 @@ namespace Tests
       SocketUniversal01 client = new SocketUniversal01(SocketUniversal01.EnumDataMode.String);
       client.OnReceiveString += (ptr, value) => atClient.Add(value);
       client.OnClientDisConnect += ptr => atClient.Add("<gone>");
-      Connected(client, port);
+      // The client sends right after the connect, before its receive thread has run.
+      Assert.True(client.ConnectAsClient("127.0.0.1", port));
       Assert.True(client.Send("hello"));
       Assert.Equal("hello", Take(atServer));
       Assert.Equal("echo hello", Take(atClient));
@@ -86,6 +87,24 @@ namespace Tests
       Assert.True(client.Send((byte)0x7F));
       Assert.True(client.Send(new byte[] { 1, 2 }));
       Assert.Equal(new byte[] { 0x7F, 1, 2 }, new[] { Take(bytes), Take(bytes), Take(bytes) });
+      // An array longer than 65535 bytes goes out whole.
+      byte[] large = new byte[65538];
+      large[65537] = 0x42;
+      Assert.True(client.Send(large));
+      while (Take(bytes) != 0x42) { }
+      client.DisConnectAsClient();
+      server.DisConnectAsServer();
+
+      // A client that reads on request takes no more than its buffer holds.
+      port = TempDir.FreePort();
+      server = new SocketUniversal01(SocketUniversal01.EnumDataMode.Binary);
+      server.OnClientConnect += (ptr, count) => ptr.Send(new byte[] { 1, 2, 3, 4 });
+      server.ConnectAsServer("127.0.0.1", port);
+      client = new SocketUniversal01(SocketUniversal01.EnumDataMode.Binary) { ReceiveByEvent = false };
+      Assert.True(client.ConnectAsClient("127.0.0.1", port));
+      byte[] two = new byte[2];
+      Assert.True(SpinWait.SpinUntil(() => client.Read(ref two) > 0, wait));
+      Assert.Equal(new byte[] { 1, 2 }, two);
       client.DisConnectAsClient();
       server.DisConnectAsServer();
 
@@ -186,6 +205,11 @@ namespace Tests
       SocketClient fields = Connected(new SocketClient { Address = "127.0.0.1", Port = port, DataMode = EnumDataMode.BinaryField });
       Assert.True(fields.Send(new byte[] { 0x41, 1, 2, 3 }));
       Assert.Equal(new[] { "bytes 41-01", "bytes 02-03" }, new[] { Take(events), Take(events) });
+      byte[] large = new byte[65538];
+      large[65536] = 0x41;
+      large[65537] = 0x42;
+      Assert.True(fields.Send(large));
+      while (Take(events) != "bytes 41-42") { }
       fields.DisConnect();
       Assert.Equal("disconnect", Take(events));
       server.Stop();

@@ -343,6 +343,9 @@ namespace EvtaDor.Sockets
                 if (receiveByEvent)
                 {
                     receiveClientStop = false;
+                    // The streams are opened before the thread starts, so a Send right after the
+                    // connect finds its writer.
+                    ClientSocketOpen();
                     receiveThread = new Thread(new ThreadStart(ReceiveClient));
                     receiveThread.IsBackground = true;
                     receiveThread.Start();
@@ -508,7 +511,8 @@ namespace EvtaDor.Sockets
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-us");
 
-            ClientSocketOpen();
+            // A client's streams are already open; a server opens those of each accepted client.
+            if (networkStream == null) ClientSocketOpen();
 
             if (delegateClientConnect != null)
             {
@@ -625,7 +629,7 @@ namespace EvtaDor.Sockets
         /// <returns></returns>
         public bool Send(byte[] values)
         {
-            return Send(values, (ushort)values.Length);                        
+            return Send(values, values.Length);                        
         }
 
         /// <summary>
@@ -634,7 +638,7 @@ namespace EvtaDor.Sockets
         /// <param name="values"></param>
         /// <param name="length"></param>
         /// <returns></returns>
-        public bool Send(byte[] values, ushort length)
+        public bool Send(byte[] values, int length)
         {
             if (binaryWriter == null) return false;
             binaryWriter.Write(values, 0, length);
@@ -681,6 +685,7 @@ namespace EvtaDor.Sockets
             catch (Exception e)
             {
                 MessageBox.Show(e.ToString());
+                return false;
             }
 
             return true;
@@ -701,7 +706,7 @@ namespace EvtaDor.Sockets
 
             try
             {
-                length = binaryReader.Read(readData, 0, tcpClient.Available);
+                length = binaryReader.Read(readData, 0, System.Math.Min(tcpClient.Available, readData.Length));
             }
             catch (SocketException se)
             {

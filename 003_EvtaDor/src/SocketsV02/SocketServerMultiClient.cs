@@ -674,7 +674,7 @@ namespace EvtaDor.SocketsV02
         /// <returns></returns>
         public bool Send(byte[] values)
         {
-            return Send(values, (ushort)values.Length);
+            return Send(values, values.Length);
         }
         /// <summary>
         /// Odeslání binarního pole dat
@@ -682,7 +682,7 @@ namespace EvtaDor.SocketsV02
         /// <param name="values">pole přenášených dat</param>
         /// <param name="length">počet přenášených dat</param>
         /// <returns></returns>
-        public bool Send(byte[] values, ushort length)
+        public bool Send(byte[] values, int length)
         {
             if (binaryWriter == null)
                 return false;
@@ -729,6 +729,7 @@ namespace EvtaDor.SocketsV02
             catch (Exception e)
             {
                 System.Windows.Forms.MessageBox.Show(e.ToString());
+                return false;
             }
             return true;
         }
