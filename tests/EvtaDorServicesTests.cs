@@ -110,6 +110,9 @@ namespace Tests
       Assert.Null(await local.LoadFileAsXmlClass<Sample>("data", "missing.xml"));
       await local.StoreFileAsText("", "top.txt", "top");
       Assert.Equal(new[] { "text a", "top" }, await local.LoadFilesAsText(new[] { "data\\a.txt", "top.txt" }));
+      await local.StoreFileAsText("data", "a.txt", " more", true);
+      Assert.Equal("text a more", await local.LoadFileAsText("data", "a.txt"));
+      await Assert.ThrowsAsync<DirectoryNotFoundException>(() => local.StoreFileAsText("missing", "x.txt", "x"));
       Assert.Equal(new[] { "a.txt" }, await local.GetFileNames("data", "*.txt"));
       Assert.Equal(new[] { "sub" }, await local.GetDirNames("data", "*"));
       Assert.NotNull(await local.ActionSpecial(EnumServerAction.GetDateTime));
@@ -149,7 +152,7 @@ namespace Tests
       Assert.False(Directory.Exists(Path.Combine(dir.Path, "data")));
 
       EvtaDor.FileStorage.FileStorageServer intruder = new EvtaDor.FileStorage.FileStorageServer("http://127.0.0.1:" + port + "/", "store", "script.php");
-      await intruder.StoreFileAsText("", "x.txt", "x");
+      await Assert.ThrowsAsync<IOException>(() => intruder.StoreFileAsText("", "x.txt", "x"));
       Assert.False(File.Exists(Path.Combine(dir.Path, "x.txt")));
     }
 
@@ -181,9 +184,12 @@ namespace Tests
       HttpServeDirAndFileUtils local = new HttpServeDirAndFileUtils(HttpServeDirAndFileUtils.EnumStorageLocation.LocalFiles, dir.Path);
       List<string> texts = new List<string>();
       bool all = false;
+      local.FileStoreAsText("d", "1.txt", " more", null, null, true);
       local.FilesLoadAsText(new[] { "d/1.txt", "2.txt" }, (status, data, tag) => texts.Add(data), (status, tag) => all = true);
-      Assert.Equal(new[] { "one", "two" }, texts);
+      Assert.Equal(new[] { "one more", "two" }, texts);
       Assert.True(all);
+      local.FileDelete("d", "1.txt");
+      Assert.False(File.Exists(Path.Combine(dir.Path, "d", "1.txt")));
       Assert.NotNull(await local.GetString(HttpServeDirAndFileUtils.EnumServerAction.GetDateTime));
     }
 

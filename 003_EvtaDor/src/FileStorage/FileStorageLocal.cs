@@ -67,7 +67,7 @@ namespace EvtaDor.FileStorage
       // an empty array.
       List<string> names = null;
 
-      foreach (var dir in Directory.EnumerateDirectories(Path.Combine(baseAddress, path)))
+      foreach (var dir in Directory.EnumerateDirectories(Path.Combine(baseAddress, path), filter))
       {
         if (names == null)
           names = new List<string>();
@@ -209,15 +209,19 @@ namespace EvtaDor.FileStorage
 
       try
       {
-        // WriteAllBytes creates or overwrites the whole file; write errors are caught and the task
-        // still completes normally.
-        File.WriteAllBytes(Path.Combine(baseAddress, path, name), data);
+        // WriteAllBytes creates or overwrites the whole file, AppendAllBytes adds to its end; a
+        // write error fails the task.
+        if (apend)
+          File.AppendAllBytes(Path.Combine(baseAddress, path, name), data);
+        else
+          File.WriteAllBytes(Path.Combine(baseAddress, path, name), data);
       }
-      catch (Exception)
+      catch (Exception e)
       {
+        task.SetException(e);
       }
 
-      task.SetResult(null);
+      task.TrySetResult(null);
       return task.Task;
     }
 
@@ -228,13 +232,17 @@ namespace EvtaDor.FileStorage
 
       try
       {
-        File.WriteAllText(Path.Combine(baseAddress, path, name), data);
+        if (apend)
+          File.AppendAllText(Path.Combine(baseAddress, path, name), data);
+        else
+          File.WriteAllText(Path.Combine(baseAddress, path, name), data);
       }
-      catch (Exception)
+      catch (Exception e)
       {
+        task.SetException(e);
       }
 
-      task.SetResult(null);
+      task.TrySetResult(null);
       return task.Task;
     }
 
@@ -243,19 +251,23 @@ namespace EvtaDor.FileStorage
     {
       var task = new TaskCompletionSource<Object>();
 
-      // Serialization runs outside the try, so its errors reach the caller while write errors are
-      // swallowed.
+      // Serialization runs outside the try, so its errors reach the caller, while write errors
+      // fail the task.
       string xmlString = XmlSerialization.ClassToXmlString(data, XmlSerialization.EnumParams.None);
 
       try
       {
-        File.WriteAllText(Path.Combine(baseAddress, path, name), xmlString);
+        if (apend)
+          File.AppendAllText(Path.Combine(baseAddress, path, name), xmlString);
+        else
+          File.WriteAllText(Path.Combine(baseAddress, path, name), xmlString);
       }
-      catch (Exception)
+      catch (Exception e)
       {
+        task.SetException(e);
       }
 
-      task.SetResult(null);
+      task.TrySetResult(null);
       return task.Task;
     }
 

@@ -237,8 +237,11 @@ namespace EvtaDor.FileStorage
           EnumStatus status = EnumStatus.OK;
           string dataResult = (string)dataOut;
           ExtractStatus(ref dataResult, ref status);
-          // Completes with no result whatever status the reply carried.
-          task.SetResult(null);
+          // A reply without DoneOK, or none at all, fails the task with the reply's text.
+          if (status != EnumStatus.OK)
+            task.SetException(new System.IO.IOException((string)dataOut));
+          else
+            task.SetResult(null);
         },
         prms
       );
@@ -262,7 +265,10 @@ namespace EvtaDor.FileStorage
           EnumStatus status = EnumStatus.OK;
           string dataResult = (string)dataOut;
           ExtractStatus(ref dataResult, ref status);
-          task.SetResult(null);
+          if (status != EnumStatus.OK)
+            task.SetException(new System.IO.IOException((string)dataOut));
+          else
+            task.SetResult(null);
         },
         prms
       );

@@ -493,11 +493,17 @@ switch(storageLocation)
 				switch(dataType)
 					{
 					case EnumDataType.Text:
-						// Append is handled the same as Store here: the whole file is overwritten.
-						File.WriteAllText(Path.Combine(localDirectory, path, name), data);
+						// Append adds to the end of the file, Store replaces it.
+						if(action == EnumServerAction.FileDataAppend)
+							File.AppendAllText(Path.Combine(localDirectory, path, name), data);
+						else
+							File.WriteAllText(Path.Combine(localDirectory, path, name), data);
 						break;
 					case EnumDataType.Binary:
-						File.WriteAllBytes(Path.Combine(localDirectory, path, name), Convert.FromBase64String(data));
+						if(action == EnumServerAction.FileDataAppend)
+							File.AppendAllBytes(Path.Combine(localDirectory, path, name), Convert.FromBase64String(data));
+						else
+							File.WriteAllBytes(Path.Combine(localDirectory, path, name), Convert.FromBase64String(data));
 						break;
 					}    
 				//
