@@ -16,6 +16,7 @@ namespace EvtaDor.AppWPF
             do {
                 rfont = new Font ("Arial", ++size);
                 Size res = TextRenderer.MeasureText (text, rfont, new Size(width, height));
+                rfont.Dispose ();
                 if (res.IsEmpty || res.Width >= width || res.Height >= height)
                     break;
             } while (true);

@@ -59,8 +59,8 @@ namespace EvtaDor.Collections
                         if (currentKey != string.Empty) {
                             keyToText[currentKey] = sbText.ToString ();
                             currentKey = string.Empty;
-                            sbText.Clear();
                         }
+                        sbText.Clear();
                     }
                     if (line.StartsWith("!")) {
                         continue;

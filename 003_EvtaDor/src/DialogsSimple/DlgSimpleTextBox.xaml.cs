@@ -116,6 +116,7 @@ namespace EvtaDor.DialogsSimple
             System.Drawing.Font f = Text01.FindFont("AAA", (int)this.Text.ActualWidth, (int)this.Text.ActualHeight);
             // The 1.1 factor enlarges the found size a little; for a 20 pt result the box uses 22.
             this.Text.FontSize = f.Size * 1.1;
+            f.Dispose();
 
             this.Text.Focus();
         }

@@ -23,6 +23,7 @@ namespace EvtaDor.GUIControls
         {
             NumericUpDown ctrl = (NumericUpDown)sender;
             ctrl.ValueType = (EnumValueType)args.NewValue;
+            ctrl.ValueToShow();
         }));
         public static readonly DependencyProperty PropertyMin = DependencyProperty.Register("Min", typeof(double), typeof(NumericUpDown), new PropertyMetadata(0.0, (sender, args) =>
         {

@@ -48,6 +48,7 @@ namespace EvtaDor.Logs
           dirName = Path.Combine(dirName, TimeUtil01.DateTimeToString(DateTime.Now, TimeUtil01.EnumDateTimeFormat.YYYYyMMmDDd_HHhMMmSSsLLL, TimeUtil01.EnumDateTimeLang.Universal));
         }
         if (!Directory.Exists(dirName)) { Directory.CreateDirectory(dirName); }
+        if (sw != null) sw.Close();
         sw = null;
         fileName = string.Empty;
         fileNumber = 0;
@@ -63,13 +64,13 @@ namespace EvtaDor.Logs
     {
       lock (locObject)
       {
+        IsActive = false;
         if (sw != null)
         {
           sw.Close();
           sw = null;
         }
       }
-      IsActive = false;
     }
     StreamWriter sw = null;
     object locObject = new object();
@@ -79,6 +80,8 @@ namespace EvtaDor.Logs
       if (!IsActive) return;
       lock (locObject)
       {
+        // Checked again under the lock, so a Stop that ran meanwhile opens no new file.
+        if (!IsActive) return;
         // An empty fileName means a new file is due. This happens after Start, and after
         // ItemsInSingleFile lines when rotation is on.
         if (string.IsNullOrWhiteSpace(fileName))

@@ -25,7 +25,7 @@ namespace EvtaDor.Resources
             // Parts are joined with dots into a manifest resource name: "App", "Images", "a.png"
             // gives "App.Images.a.png".
             foreach (string p in pathsAndName) {
-                if (sb.Length > 1) {
+                if (sb.Length > 0) {
                     sb.Append(".");
                 }
                 sb.Append(p);

@@ -28,7 +28,9 @@ namespace EvtaDor.Setup
         {
             if (window == null) return;
 
-            if (posX != 0 && posY != 0 && sizeX != 0 && sizeY != 0)
+            // A size of 0 means nothing was saved; a window at the screen's left or top edge has
+            // position 0 and is restored too.
+            if (sizeX != 0 && sizeY != 0)
             {
                 window.Left = posX;
                 window.Top = posY;
