@@ -62,6 +62,7 @@ namespace Tests
       CommunUSBDeviceMain.SetupSave();
       Assert.False(new ConnectsBase().Start());
 
+      usb = CommunUSBDeviceMain.SetupParamsItems;
       usb.vid = "0x0483";
       usb.pid = "22336";
       CommunUSBDeviceMain.SetupSave();
