@@ -249,26 +249,11 @@ namespace EvtaDor.FileStorage
 
     public Task StoreFileAsXmlClass<T>(string path, string name, T data, bool apend = false, EnumOtherParams parms = EnumOtherParams.None) where T : class, new()
     {
-      var task = new TaskCompletionSource<Object>();
-
-      // Serialization runs outside the try, so its errors reach the caller, while write errors
+      // Serialization runs before the store, so its errors reach the caller, while write errors
       // fail the task.
       string xmlString = XmlSerialization.ClassToXmlString(data, XmlSerialization.EnumParams.None);
 
-      try
-      {
-        if (apend)
-          File.AppendAllText(Path.Combine(baseAddress, path, name), xmlString);
-        else
-          File.WriteAllText(Path.Combine(baseAddress, path, name), xmlString);
-      }
-      catch (Exception e)
-      {
-        task.SetException(e);
-      }
-
-      task.TrySetResult(null);
-      return task.Task;
+      return StoreFileAsText(path, name, xmlString, apend, parms);
     }
 
 

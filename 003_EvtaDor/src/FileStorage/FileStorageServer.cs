@@ -253,27 +253,10 @@ namespace EvtaDor.FileStorage
     public Task StoreFileAsXmlClass<T>(string path, string name, T data, bool apend = false, EnumOtherParams prms = EnumOtherParams.None)
       where T : class, new()
     {
-      var task = new TaskCompletionSource<Object>();
-
       // Uses Mini formatting, while the local store writes with None.
       string xmlString = EvtaDor.Xml.XmlSerialization.ClassToXmlString(data, EvtaDor.Xml.XmlSerialization.EnumParams.Mini);
 
-      Action((apend) ? EnumServerAction.FileDataAppend : EnumServerAction.FileDataStore,
-        EnumDataType.Text, path, name, xmlString,
-        delegate (Object dataOut)
-        {
-          EnumStatus status = EnumStatus.OK;
-          string dataResult = (string)dataOut;
-          ExtractStatus(ref dataResult, ref status);
-          if (status != EnumStatus.OK)
-            task.SetException(new System.IO.IOException((string)dataOut));
-          else
-            task.SetResult(null);
-        },
-        prms
-      );
-
-      return task.Task;
+      return StoreFileAsText(path, name, xmlString, apend, prms);
     }
 
 
