@@ -22,8 +22,8 @@ namespace EvtaDor.Sockets
 
         private bool printExceptions = false;
 
-        private enum EnumSocketConnentType { None, Server, Client };
-        private EnumSocketConnentType sotketConnectType = EnumSocketConnentType.None; // typ pripojenia       
+        private enum EnumSocketConnectType { None, Server, Client };
+        private EnumSocketConnectType socketConnectType = EnumSocketConnectType.None; // typ pripojenia       
 
         private string address;     // IP adresa 
         private int port;           // port
@@ -286,7 +286,7 @@ namespace EvtaDor.Sockets
             receiveThread.IsBackground = true;
             receiveThread.Start();
             
-            sotketConnectType = EnumSocketConnentType.Server;
+            socketConnectType = EnumSocketConnectType.Server;
             count = 1;
 
             connected = true;
@@ -308,7 +308,7 @@ namespace EvtaDor.Sockets
 
             ClientSocketClose();
 
-            sotketConnectType = EnumSocketConnentType.None;
+            socketConnectType = EnumSocketConnectType.None;
             connected = false;
         }
 
@@ -355,7 +355,7 @@ namespace EvtaDor.Sockets
                     ClientSocketOpen();
                 }
 
-                sotketConnectType = EnumSocketConnentType.Client;
+                socketConnectType = EnumSocketConnectType.Client;
                 connected = true;
                 return true;
             }
@@ -389,7 +389,7 @@ namespace EvtaDor.Sockets
             }
 
             ClientSocketClose();
-            sotketConnectType = EnumSocketConnentType.None;
+            socketConnectType = EnumSocketConnectType.None;
             connected = false;
         }
 
