@@ -9,9 +9,9 @@ namespace EvtaDor.DirsAndFiles
     /// <summary>
     /// Starts Notepad as a separate process and returns without waiting for it.
     /// </summary>
-    public static void ShowFileInNotePad(string fileathName)
+    public static void ShowFileInNotePad(string filePathName)
     {
-      Process.Start("notepad.exe", fileathName);
+      Process.Start("notepad.exe", filePathName);
     }
   }
 }

@@ -1,7 +1,7 @@
 namespace EvtaDor.Others
 {
   // deleni cisla - pouziti: co N-tou akci je tuto true
-  // class DiviserInt slouzi pro snizovani cetnosti vypoctu / vykresleni a podobne
+  // class DivisorInt slouzi pro snizovani cetnosti vypoctu / vykresleni a podobne
   public class DivisorInt
   {
     public int number = 0;
@@ -25,5 +25,5 @@ namespace EvtaDor.Others
       }
     }
 
-  }//public class DiviserInt
+  }//public class DivisorInt
 }

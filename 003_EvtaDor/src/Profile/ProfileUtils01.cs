@@ -315,7 +315,7 @@ namespace EvtaDor.Profile
         /// listed under its folder name, except the Default folder, which is covered by
         /// ProfileDefault.
         /// </summary>
-        void UpdateListOfProfiles(bool toConmboBox, string profileName = null)
+        void UpdateListOfProfiles(bool toComboBox, string profileName = null)
         {
             profiles.Clear();
             OneProfileSetup p = null;
@@ -366,7 +366,7 @@ namespace EvtaDor.Profile
                 ProfileActual = ProfileDefault;
             }
 
-            if (toConmboBox)
+            if (toComboBox)
             {
                 // Setting the source to null first makes the combo box reload the same List
                 // instance.

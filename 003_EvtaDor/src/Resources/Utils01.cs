@@ -12,10 +12,10 @@ namespace EvtaDor.Resources
 {
     public class Utils01
     {
-        public static BitmapImage LoadImage(params string[] pathaAndName)
+        public static BitmapImage LoadImage(params string[] pathAndName)
         {
             // The joined parts are treated as a relative or absolute URI.
-            return new BitmapImage (new Uri (Path.Combine (pathaAndName), UriKind.RelativeOrAbsolute));
+            return new BitmapImage (new Uri (Path.Combine (pathAndName), UriKind.RelativeOrAbsolute));
         }
 
 
