@@ -50,7 +50,7 @@ namespace Commun.AppBase
 
       Protocol = new Protocols.TextTypeA.ProtocolTextTypeAMain(new Connects.Base.ConnectsBase());
       SetState(EnumAppState.Started);
-      Title = "Commun [V03.06.000] ( Profile: " + ProfileStatic.Profiles.ProfileActualName + " )";
+      Title = ConstsApp.appNameStr + " " + ConstsApp.appVersionStr + " ( Profile: " + ProfileStatic.Profiles.ProfileActualName + " )";
       StaticSetupApp.SetupCntPrmsWrap.Items.ConnectEnable = ConstsCommun.ConnectType.NoneAll;
     }
 
@@ -64,7 +64,7 @@ namespace Commun.AppBase
 
       Owner = owner;
       SetState(stateIn);
-      Title = "Commun [V03.06.000]" + (!string.IsNullOrWhiteSpace(ownerName) ? " ( Owner: " + ownerName + " )" : string.Empty);
+      Title = ConstsApp.appNameStr + " " + ConstsApp.appVersionStr + (!string.IsNullOrWhiteSpace(ownerName) ? " ( Owner: " + ownerName + " )" : string.Empty);
     }
 
     private void WindowOnLoaded(object sender, RoutedEventArgs e)
@@ -80,7 +80,7 @@ namespace Commun.AppBase
 
       // Loads the profile's default history list at startup. SendHistoryLoad creates
       // "00Default.txt" first if it does not exist, so this call always has a file to read.
-      SendHistoryLoad("00Default");
+      SendHistoryLoad(ConstsApp.fileNameHistoryDefault);
       // Only the handler is attached here. A DispatcherTimer starts disabled, so the rate display
       // stays idle until the speed border is clicked.
       timerForSpeed.Tick += TimerForSpeedOnTick;
@@ -110,7 +110,7 @@ namespace Commun.AppBase
 
     private void ButtonSettingsOnClick(object sender, RoutedEventArgs e)
     {
-      DlgSimpleTabsUtils dlgTabs = new DlgSimpleTabsUtils() { WidthDlg = 600, Header = "Commun [V03.06.000] - Configuration" };
+      DlgSimpleTabsUtils dlgTabs = new DlgSimpleTabsUtils() { WidthDlg = 600, Header = ConstsApp.appNameStr + " " + ConstsApp.appVersionStr + " - Configuration" };
       dlgTabs.Show(StaticSetupApp.ConfigTabs);
     }
 
@@ -265,11 +265,11 @@ namespace Commun.AppBase
       string historyDir = System.IO.Path.Combine(ProfileStatic.Profiles.ProfileActualExtLoc == EvtaDor.DirsAndFiles.SpecialDirs.EnumLocationType.Documents
                                                    ? EvtaDor.DirsAndFiles.SpecialDirs.GetDirectory(EvtaDor.DirsAndFiles.SpecialDirs.EnumLocationType.Documents)
                                                    : ProfileStatic.Profiles.ProfileActualExtDir,
-                                                 "Commun", "AppBase", "PaketsHistory");
+                                                 ConstsApp.dirMain, ConstsApp.dirApp, "PaketsHistory");
       if (!System.IO.Directory.Exists(historyDir))
         System.IO.Directory.CreateDirectory(historyDir);
 
-      string defaultFile = System.IO.Path.Combine(historyDir, "00Default.txt");
+      string defaultFile = System.IO.Path.Combine(historyDir, ConstsApp.fileNameHistoryDefault + ".txt");
       if (!System.IO.File.Exists(defaultFile))
         System.IO.File.WriteAllLines(defaultFile, ConstsApp.fileContentHistoryDefault);
 

@@ -110,8 +110,8 @@ namespace Commun.Connects.BlueTooth
         {
             LocationType = EvtaDor.Profile.ProfileStatic.Profiles.ProfileActualExtLoc,
             InPath = EvtaDor.Profile.ProfileStatic.Profiles.ProfileActualExtDir,
-            FilePath = System.IO.Path.Combine("Commun", "AppBase"),
-            FileName = "SetupBlueTooth",
+            FilePath = System.IO.Path.Combine(ConstsApp.dirMain, ConstsApp.dirApp),
+            FileName = ConstsApp.namefileSetupBTName,
             FileExtension = "xml",
         };
 

@@ -158,8 +158,8 @@ namespace Commun.Connects.SerialPort
         {
             LocationType = EvtaDor.Profile.ProfileStatic.Profiles.ProfileActualExtLoc,
             InPath = EvtaDor.Profile.ProfileStatic.Profiles.ProfileActualExtDir,
-            FilePath = System.IO.Path.Combine("Commun", "AppBase"),
-            FileName = "SetupCOM",
+            FilePath = System.IO.Path.Combine(ConstsApp.dirMain, ConstsApp.dirApp),
+            FileName = ConstsApp.namefileSetupCOMName,
             FileExtension = "xml",
         };
 

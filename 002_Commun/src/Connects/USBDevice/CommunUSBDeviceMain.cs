@@ -112,8 +112,8 @@ namespace Commun.Connects.USBDevice
         {
             LocationType = EvtaDor.Profile.ProfileStatic.Profiles.ProfileActualExtLoc,
             InPath = EvtaDor.Profile.ProfileStatic.Profiles.ProfileActualExtDir,
-            FilePath = System.IO.Path.Combine("Commun", "AppBase"),
-            FileName = "SetupUSB",
+            FilePath = System.IO.Path.Combine(ConstsApp.dirMain, ConstsApp.dirApp),
+            FileName = ConstsApp.namefileSetupUSBName,
             FileExtension = "xml",
         };
 

@@ -151,8 +151,8 @@ namespace Commun.Connects.USBFTDI
                 LocationType = ProfileStatic.Profiles.ProfileActualExtLoc,
                 InPath = ProfileStatic.Profiles.ProfileActualExtDir,
 
-                FilePath = Path.Combine("Commun" , "AppBase"),
-                FileName = "SetupFTDI",
+                FilePath = Path.Combine(ConstsApp.dirMain, ConstsApp.dirApp),
+                FileName = ConstsApp.namefileSetupFTDIName,
                 FileExtension = "xml",
 
             };
