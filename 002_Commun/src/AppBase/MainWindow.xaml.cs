@@ -153,7 +153,7 @@ namespace Commun.AppBase
         }
         else
         {
-          Protocol.SendRowData(cmdLine[0].ToString());
+          Protocol.SendRawData(cmdLine[0].ToString());
           cmdLine = cmdLine.Substring(1);
           if (string.IsNullOrEmpty(cmdLine) || (cmdLine[0] == '"'))
             cbSend.Text = string.Empty;

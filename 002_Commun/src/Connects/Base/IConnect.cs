@@ -11,22 +11,22 @@ namespace Commun.Connects.Base
         bool ShowDebugInfo { get; set; }
 
         //------------------------------------------------------------------------------
-        // 建立连接
+        // Opens the link
         bool Start();
 
         //------------------------------------------------------------------------------
-        // 断开连接
+        // Closes the link
         void Stop();
 
-        // 返回连接是否打开
+        // Whether the link is open
         bool IsOpen { get; }
 
         //------------------------------------------------------------------------------
-        // 发送Packet包
+        // Sends one packet
         void Send(string paketOut);
 
         //------------------------------------------------------------------------------
-        // 用于执行一次阻塞的接收操作
+        // How the link is read by the blocking receive below
         ConstsCommun.EnumReceiveType ReceiveType { get; set; }
 
         /// <summary>

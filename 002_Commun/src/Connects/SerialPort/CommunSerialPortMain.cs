@@ -39,7 +39,7 @@ namespace Commun.Connects.SerialPort
         {
             // 9600 is the fallback when the stored baud rate is None, for example on a freshly
             // created setup file.
-            int baudRate = 9600;
+            int baudRate = (int)ConstsCommun.SerialBaudRate.Baud_9600;
             if (SetupParamsItems.baudRate != ConstsCommun.SerialBaudRate.None)
             {
                 baudRate = (int)SetupParamsItems.baudRate;

@@ -84,7 +84,7 @@ namespace Commun.Protocols.Base
     /// </summary>
     public void Send(string paketOut)
     {
-      SendRowData(PaketConsts.PAKET_START + paketOut + PaketConsts.PAKET_END);
+      SendRawData(PaketConsts.PAKET_START + paketOut + PaketConsts.PAKET_END);
       DebugMain.Send(paketOut);
 
       // ByCheck: the answer is read now, for up to the receive interval.
@@ -98,7 +98,7 @@ namespace Commun.Protocols.Base
     /// <summary>
     /// Sends the text as it is, at least the send interval after the previous send.
     /// </summary>
-    public void SendRowData(string data)
+    public void SendRawData(string data)
     {
       int wait = StaticSetupApp.SetupCntPrmsItems.paketsSendInterval - (int)(DateTime.Now - timeSendLast).TotalMilliseconds;
       if (wait > 0)
