@@ -110,7 +110,6 @@ namespace ADSTester
             UtilsSimpleGraph.opticalShiftStepShift = 5000;
 
             StaticSetupApp.SetupCntPrmsItems.ConnectEnable = ConstsCommun.ConnectType.ConAuto;
-            StaticSetupApp.SetupCntPrmsItems.ConnectEnable = ConstsCommun.ConnectType.ConAuto;
 
             // The handler runs on each streamed "X" packet, so the channel items below must exist
             // before the first measurement starts.
@@ -306,7 +305,7 @@ namespace ADSTester
             
             paketToSend.BeginName("C");
             paketToSend.AddDataNameAndValues("V", (int)EnumDeviceCmds.SetIdent);
-            paketToSend.AddDataNameAndValues("N", (byte)val);
+            paketToSend.AddDataNameAndValues("N", val);
             paketToSend.End();
             
             if (CommunAppExt.SendAndReceive(paketToSend, ref paketToReceive) == ConstsCommun.EnumSendEndRecvStatus.Ok)
@@ -328,7 +327,7 @@ namespace ADSTester
         {
             if (Keyboard.Modifiers.HasFlag(ModifierKeys.Shift))
             {
-                CommunAppExt.ShowDebug("ADS Tester", true);
+                CommunAppExt.ShowDebug(GlobalConsts.AppNameStr, true);
             }
             else
             {
@@ -403,18 +402,17 @@ namespace ADSTester
             paketToSend.BeginName("C");
             paketToSend.AddDataNameAndValues("V", (int)EnumDeviceCmds.AppRegsToAdsRegs);
             paketToSend.AddDataNameAndValues("A", ident);
-            paketToSend.AddDataNameAndValues("C", (byte)(count0 + 1));
+            paketToSend.AddDataNameAndValues("C", count0 + 1);
             paketToSend.AddDataName("D");
 
             for (int i = ident; i < ident + count0; i++)
             {
-                paketToSend.AddDataValues((byte)registry[i].ValueExt);
+                paketToSend.AddDataValues(registry[i].ValueExt);
             }
 
-            paketToSend.AddDataValues((byte)(bits16or24In ? 1 : 0));
+            paketToSend.AddDataValues(bits16or24In ? 1 : 0);
             paketToSend.End();
 
-            var tempStr = paketToSend.Paket;
             if (CommunAppExt.SendAndReceive(paketToSend, ref paketToReceive) == ConstsCommun.EnumSendEndRecvStatus.Ok)
             {
             }
@@ -532,14 +530,14 @@ namespace ADSTester
                 paketToSend.CreateSimplePaket("C", "V", (int)GlobalConsts.EnumDeviceExtCmdsExt.MeasureParms);
                 if(CommunAppExt.SendAndReceive(paketToSend, ref paketToReceive, ConstsCommun.EnumRecv.Ok) == ConstsCommun.EnumSendEndRecvStatus.Ok)
                 {
-                    bits16or24 = (paketToReceive.GetDataNumberByName("P") == 1) ? true : false;
+                    bits16or24 = paketToReceive.GetDataNumberByName("P") == 1;
                     speed = paketToReceive.GetDataNumberByName("S");
 
                     // C is a bit mask; bit i enables channel i+1, e.g. 0x05 enables channels 1 and
                     // 3.
                     actChannels = paketToReceive.GetDataNumberByName("C");
                     
-                    for (int i = 0; i < 8; i++)
+                    for (int i = 0; i < ChannelsTotal; i++)
                     {
                         UtilsSimpleGraph.items[i].Enable = (actChannels & (1 << i)) != 0;
                         UtilsSimpleGraph.items[i].OnPropertyChanged("Enable");
@@ -582,7 +580,7 @@ namespace ADSTester
             try
             {
                 int inPos = 2;
-                for (int i = 0; i < 8; i++)
+                for (int i = 0; i < ChannelsTotal; i++)
                 {
                     // Disabled channels take no bytes in the packet, so the offset advances only
                     // for enabled ones.
@@ -635,7 +633,7 @@ namespace ADSTester
                     if (valueSumCount >= UtilsSimpleGraph.valueEvrCount)
                     {
                         // calculate avereage valus - evr
-                        for (int i = 0; i < 8; i++)
+                        for (int i = 0; i < ChannelsTotal; i++)
                         {
                             UtilsSimpleGraph.items[i].valueEvr = (int)(UtilsSimpleGraph.items[i].valueSum / UtilsSimpleGraph.valueEvrCount);
                             UtilsSimpleGraph.items[i].valueSum = 0;
@@ -695,7 +693,7 @@ namespace ADSTester
 
             UtilsSimpleGraph.DataGraphValues();
 
-            // Grapf Over Limit
+            // Graph over limit
             if ((posVer != 0) || (UtilsSimpleGraph.dlgShowData.pos != 0))
             {
                 UtilsSimpleGraph.g.DrawLine(UtilsSimpleGraph.dlgShowData.penValueLevel, 0, posVer, UtilsSimpleGraph.dlgShowData.Width, posVer);

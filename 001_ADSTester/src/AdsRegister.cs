@@ -50,7 +50,7 @@ namespace ADSTester
             get { return GetBits(); }
             set
             {
-                SetBits((byte)value);
+                SetBits(value);
                 change = EnumChange.NewExt;
                 Aktualizuj();
             }
@@ -69,11 +69,11 @@ namespace ADSTester
                 // too-large input (e.g. "1FF") throws and the previous value is kept.
                 try
                 {
-                    SetBits((byte)Byte.Parse(value, System.Globalization.NumberStyles.AllowHexSpecifier));
+                    SetBits(Byte.Parse(value, System.Globalization.NumberStyles.AllowHexSpecifier));
                 }
                 catch
                 {
-                    SetBits((byte)(oldValue));
+                    SetBits(oldValue);
                 }
                 // Raised even when parsing failed, so the bound text box shows the kept value
                 // again.

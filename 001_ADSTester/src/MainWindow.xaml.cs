@@ -24,7 +24,7 @@ namespace ADSTester
             // text.
             cbBits.ItemsSource = new string[] { "16", "24" };
             cbBits.SelectedIndex = 0;
-            bMeasuteStop.IsEnabled = false;
+            bMeasureStop.IsEnabled = false;
             AdsConfigV02.Init(config, "Default.xml");
         }
 
@@ -146,26 +146,26 @@ namespace ADSTester
 
         private void GetValueOnClick(object sender, RoutedEventArgs e)
         {
-            bMeasute1X.IsEnabled = false;
+            bMeasure1X.IsEnabled = false;
             AdsConfigV02.GetOneValue();
             Thread.Sleep(100);
-            bMeasute1X.IsEnabled = true;
+            bMeasure1X.IsEnabled = true;
         }
 
-        private void MeasuteStartOnClick(object sender, RoutedEventArgs e)
+        private void MeasureStartOnClick(object sender, RoutedEventArgs e)
         {
             AdsConfigV02.MeasureStart();
             // Start and Stop are toggled so that only one of them is enabled at a time. Stop
             // starts out disabled on load.
-            bMeasuteStart.IsEnabled = false;
-            bMeasuteStop.IsEnabled = true;
+            bMeasureStart.IsEnabled = false;
+            bMeasureStop.IsEnabled = true;
         }
 
-        private void MeasuteStopOnClick(object sender, RoutedEventArgs e)
+        private void MeasureStopOnClick(object sender, RoutedEventArgs e)
         {
             AdsConfigV02.MeasureStop();
-            bMeasuteStart.IsEnabled = true;
-            bMeasuteStop.IsEnabled = false;
+            bMeasureStart.IsEnabled = true;
+            bMeasureStop.IsEnabled = false;
         }
 
         private void Window_Closing(object sender, CancelEventArgs e)
