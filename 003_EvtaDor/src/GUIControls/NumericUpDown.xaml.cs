@@ -153,7 +153,7 @@ namespace EvtaDor.GUIControls
                         // Rounding keeps repeated double steps from drifting. For example 0.1 +
                         // 0.2 gives 0.30000000000000004, which rounds to 0.3 with DecimalPlaces 1.
                         value = System.Math.Round(value, DecimalPlaces);
-                        ValueDouble = (double)value;
+                        ValueDouble = value;
                         break;
                 }
                 ValueCheck();
@@ -180,7 +180,7 @@ namespace EvtaDor.GUIControls
                     case EnumValueType.Double:
                         value += Step;
                         value = System.Math.Round(value, DecimalPlaces);
-                        ValueDouble = (double)value;
+                        ValueDouble = value;
                         break;
                 }
                 ValueCheck();

@@ -40,13 +40,13 @@ namespace EvtaDor.Windows
                 filters.Append("Format 'Png' (velikost: ").Append((int)sizeX).Append("x").Append((int)sizeY).Append(" bodu, prima kopie obrazovky / zobrazeni)|*.png");
                 // Filter 2 .. zmensene na 800 
                 scale = 800.0 / sizeX;
-                filters.Append("|Format 'Png' (velikost: ").Append((int)(800)).Append("x").Append((int)(sizeY * scale)).Append(" bodu)|*.png");
+                filters.Append("|Format 'Png' (velikost: ").Append(800).Append("x").Append((int)(sizeY * scale)).Append(" bodu)|*.png");
                 // Filter 3 .. zmensene na 640 
                 scale = 640.0 / sizeX;
-                filters.Append("|Format 'Png' (velikost: ").Append((int)(640)).Append("x").Append((int)(sizeY * scale)).Append(" bodu)|*.png");
+                filters.Append("|Format 'Png' (velikost: ").Append(640).Append("x").Append((int)(sizeY * scale)).Append(" bodu)|*.png");
                 // Filter 4 .. zmensene na 320 
                 scale = 320.0 / sizeX;
-                filters.Append("|Format 'Png' (velikost: ").Append((int)(320)).Append("x").Append((int)(sizeY * scale)).Append(" bodu)|*.png");
+                filters.Append("|Format 'Png' (velikost: ").Append(320).Append("x").Append((int)(sizeY * scale)).Append(" bodu)|*.png");
 
                 saveFileDialog.Filter = filters.ToString();
                 saveFileDialog.AddExtension = true;
