@@ -63,7 +63,6 @@ namespace ADSTester
 
         static EvtaDor.Others.SpeedMeter speedMeter = new EvtaDor.Others.SpeedMeter();
 
-        static string strTest = null;
 
         static int valueTemp = 0;
         static int valueSumCount = 0;
@@ -76,7 +75,6 @@ namespace ADSTester
         static int errDataARMTimeOverCount = 0;
         static int errDataPCCount = 0;
 
-        static Pen penOsaX = new Pen(Color.Black, 1);
         static Pen penErrARMBuffer = new Pen(Color.DarkGreen, 1);
         static Pen penErrARMTime = new Pen(Color.Red, 1);
         static Pen penErrPC = new Pen(Color.Blue, 1);
