@@ -52,8 +52,8 @@ namespace EvtaDor.Windows
                 saveFileDialog.AddExtension = true;
                 saveFileDialog.InitialDirectory = LastDir;
                 saveFileDialog.FilterIndex = 0;
-                var ysave = saveFileDialog.ShowDialog();
-                if (ysave == false) return;
+                var dialogResult = saveFileDialog.ShowDialog();
+                if (dialogResult == false) return;
                 LastDir = System.IO.Path.GetDirectoryName(saveFileDialog.FileName);
 
                 scale = 1;
