@@ -380,7 +380,7 @@ namespace Commun.Connects.USBDevice
         private int recvBufferBytesCount = 0;
         private int recvBufferPosRead = 0;
         private int recvBytesOut = 0;
-        private byte[] bufferA = new byte[1024];
+        private byte[] bufferA = new byte[bufferLowSize];
 
 
         private void ReceiveByThreadA()
