@@ -55,19 +55,19 @@ namespace EvtaDor.Collections
 
                     // A comment line also closes the preceding entry, so a "!" line ends that
                     // key's text.
-                    if (line.StartsWith("!") || line.StartsWith("$")) {
+                    if (line.StartsWith(lineStartComment) || line.StartsWith(lineStartKeyValue)) {
                         if (currentKey != string.Empty) {
                             keyToText[currentKey] = sbText.ToString ();
                             currentKey = string.Empty;
                         }
                         sbText.Clear();
                     }
-                    if (line.StartsWith("!")) {
+                    if (line.StartsWith(lineStartComment)) {
                         continue;
                     }
 
                     try {
-                        if (line.StartsWith("$")) {
+                        if (line.StartsWith(lineStartKeyValue)) {
                             // The key runs from after "$" to the first space: "$Title Main window"
                             // gives key "Title" and text "Main window". A line with no space
                             // throws here and is reported with its row number, and parsing goes
