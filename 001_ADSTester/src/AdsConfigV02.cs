@@ -148,7 +148,7 @@ namespace ADSTester
 
             paketToSend.BeginName("C");
             paketToSend.AddDataNameAndValues("V", (int)EnumDeviceCmds.Info);
-            paketToSend.AddDataNameAndValues("X", 1);
+            paketToSend.AddDataNameAndValues("X", (int)ConstsPaket.EnumInfoSubCmd.Dev);
             paketToSend.End();
 
             if (CommunAppExt.SendAndReceive(paketToSend, ref paketToReceive) == ConstsCommun.EnumSendEndRecvStatus.Ok)
@@ -171,7 +171,7 @@ namespace ADSTester
 
             paketToSend.BeginName("C");
             paketToSend.AddDataNameAndValues("V", (int)EnumDeviceCmds.Info);
-            paketToSend.AddDataNameAndValues("X", 2);
+            paketToSend.AddDataNameAndValues("X", (int)ConstsPaket.EnumInfoSubCmd.HW);
             paketToSend.End();
 
             if (CommunAppExt.SendAndReceive(paketToSend, ref paketToReceive) == ConstsCommun.EnumSendEndRecvStatus.Ok)
@@ -203,7 +203,7 @@ namespace ADSTester
 
             paketToSend.BeginName("C");
             paketToSend.AddDataNameAndValues("V", (int)EnumDeviceCmds.Info);
-            paketToSend.AddDataNameAndValues("X", 3);
+            paketToSend.AddDataNameAndValues("X", (int)ConstsPaket.EnumInfoSubCmd.SW);
             paketToSend.End();
 
             if (CommunAppExt.SendAndReceive(paketToSend, ref paketToReceive) == ConstsCommun.EnumSendEndRecvStatus.Ok)
@@ -343,7 +343,7 @@ namespace ADSTester
 
             paketToSend.BeginName("C");
             paketToSend.AddDataNameAndValues("V", (int)EnumDeviceCmds.ResetErrorBuffer);
-            paketToSend.AddDataNameAndValues("X", !hard ? 2 : 1);
+            paketToSend.AddDataNameAndValues("X", !hard ? (int)ConstsPaket.EnumResetSubCmd.Soft : (int)ConstsPaket.EnumResetSubCmd.Hard);
             paketToSend.End();
 
             if (CommunAppExt.SendAndReceive(paketToSend, ref paketToReceive) == ConstsCommun.EnumSendEndRecvStatus.Ok)
