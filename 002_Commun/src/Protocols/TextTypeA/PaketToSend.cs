@@ -141,14 +141,14 @@ namespace Commun.Protocols.TextTypeA
   {
     public virtual void BeginName(string paketName)
     {
-      BeginTypeName('\0', paketName);
+      BeginTypeName(Global.ConstsPaket.Type.None, paketName);
     }
 
     public virtual void BeginTypeName(char paketType, string paketName)
     {
       base.Begin();
 
-      if (paketType != '\0')
+      if (paketType != Global.ConstsPaket.Type.None)
         sb.Append(paketType);
 
       sb.Append(paketName);
